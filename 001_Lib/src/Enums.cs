@@ -1,0 +1,9 @@
+namespace Lib
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class Enums
+    {
+    }
+}

@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RestSharp;
+using Lib;
+
+namespace TalvaDex
+{
+    public class Sunucu
+    {
+        /// <summary>
+        /// Pushes the last SunucuGun days of data for this firm to the central server. Returns true
+        /// when transfer is off or the firm is unknown, and false only when an exception escapes;
+        /// the send result itself is not checked.
+        /// </summary>
+        public static bool AktarimBaslat(int FirmaId)
+        {
+            try
+            {
+                dbHelper h = new dbHelper();
+
+                frFirma obj = SunucuBilgi.SerBilgiFirmaId(FirmaId);
+                if (obj != null)
+                {
+                    if (obj.Aktarim)
+                    {
+                        int SunucuGun = 0;
+                        SunucuGun = obj.AktarimGun;
+                        // A stored day count of 0 means the default window of 2 days.
+                        if (SunucuGun == 0)
+                        {
+                            SunucuGun = 2;
+                        }
+
+                        DateTime simdi = DateTime.Today;
+                        // Start of the window: with SunucuGun = 2 this is yesterday, so the window
+                        // covers yesterday and today.
+                        simdi = DateTime.Today.AddDays((SunucuGun - 1) * -1);
+
+                        SunucuGonderModel model = new SunucuGonderModel();
+                        model.FirmaId = FirmaId;
+                        model.ListeCari = Lib.Liste.Cari(h.con(90), 0);
+                        foreach (var item in model.ListeCari)
+                        {
+                            // Each statement is read only for today, whatever the window length.
+                            item.Ekstre = Lib.Liste.FisDetay(h.con(90), 0, item.Id, 0, true, false, DateTime.Today, DateTime.Today, null);
+
+                            if (item.Ekstre != null)
+                            {
+                                // Statements are sent sorted oldest first.
+                                item.Ekstre = item.Ekstre.OrderBy(u => u.Tarih).ToList();
+                            }
+                        }
+                        model.ListeKategori = Lib.Liste.KategoriTumu(h.con(90), true);
+                        model.ListeKasa = Lib.Liste.Kasa(h.con(90), simdi, Tarih.GunSonu(DateTime.Today));
+                        model.ListeFis = Lib.Liste.SunucuFis(h.con(90), simdi).ToList();
+                        model.ListeUrunSatis = Lib.Liste.UrunSatisMobil( h.con(90), simdi, Tarih.GunSonu(DateTime.Today));
+                        model.ListeFisDetayHareket = Lib.Liste.FisDetayHareket(h.con(90), simdi);
+
+                        if (Lib.Ayar.RestoranModu)
+                        {
+                            model.ListeUrun = Lib.Liste.UrunlerStokFnc(h.con(90), 1, 0);
+                        }
+                        else
+                        {
+                            model.ListeUrun = Lib.Liste.UrunlerStok(h.con(90), 1);
+                            // In shop mode only priced products that are in stock are sent.
+                            model.ListeUrun = model.ListeUrun.Where(u => u.SatisFiyat > 0 && u.Stok > 0).ToList();
+                            // Lists over 750 are cut to the first 300; lists of 750 or fewer go
+                            // out whole.
+                            if (model.ListeUrun.Count > 750)
+                            {
+                                model.ListeUrun = model.ListeUrun.GetRange(0, 300);
+                            }
+                        }
+                   
+                        model.ListeMinimal = Lib.Liste.UrunlerMinimal(h.con(90));
+                        model.ListeLog = Lib.Liste.LogListe(h.con(90));
+                        model.ListeZRapor = AlZRapor(SunucuGun);
+                        model.LocalVersiyon = Reg.VersiyonOgren();
+                        model.ListeMasaSatis = AlMasaSatis(SunucuGun);
+
+                        model.ListeGarsonSatis = AlGarsonSatis(SunucuGun);
+
+                        model.DataAdi = Reg.OkuSQL("SQLServer") + " -- " + Reg.OkuSQL("SQLData");
+                        // The response of Gonder is ignored, so the steps below run even if the
+                        // upload failed.
+                        Gonder("", model);
+                        Lib.Log.YazTxt("Sunucu Yedeklendi");
+                        // Every log row is marked as sent, including rows written after ListeLog
+                        // was read.
+                        Lib.Genel.Sorgu(h.con(90), "Update frLog Set Gon=" + Format.Bit(true) + "");
+                    }
+                }
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                dbHelper h = new dbHelper();
+                Log.Yzdb(h.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Posts the model as JSON and returns the response body, or an error text on failure; the
+        /// json argument is not used.
+        /// </summary>
+        private static string Gonder(string json, SunucuGonderModel model)
+        {
+            try
+            {
+                // Forces TLS 1.2 for the whole process, not just this request.
+                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
+                var client = new RestClient("https://api.velrozo.example/Api/");
+                var request = new RestRequest("Aktarim", Method.POST);
+                request.RequestFormat = DataFormat.Json;
+                request.AddBody(model);
+                // The request never times out in practice, so a stalled server blocks the caller.
+                request.Timeout = int.MaxValue;
+                IRestResponse response = client.Execute(request);
+
+                if (response.ErrorMessage != null)
+                    return "Error: " + response.ErrorMessage;
+
+                return response.Content;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message.ToString();
+            }
+
+        }
+
+        /// <summary>
+        /// Builds one Z report per day, today first and going back. For SunucuGun = 3 the loop runs
+        /// i = 0, -1, -2, which is today and the two days before.
+        /// </summary>
+        private static List<ZRapor> AlZRapor(int SunucuGun)
+        {
+            try
+            {
+                dbHelper h = new dbHelper();
+                DateTime bas = Tarih.GunBasi(DateTime.Today);
+                DateTime bit = Tarih.GunSonu(DateTime.Today);
+
+                int Sayi = SunucuGun * -1;
+
+                List<ZRapor> liste = new List<ZRapor>();
+                for (int i = 0; i > Sayi; i--)
+                {
+                    DateTime StrBasTarih = DateTime.Today;
+                    DateTime StrBitTarih = DateTime.Today;
+
+                    StrBasTarih = bas.AddDays(i);
+                    StrBitTarih = bit.AddDays(i);
+
+                    StrBasTarih = Tarih.GunBasi(StrBasTarih);
+                    StrBitTarih = Tarih.GunSonu(StrBitTarih);
+
+                    // Each report covers exactly one day, from its start to its end.
+                    ZRapor liste1 = Lib.Bilgi.ZRapor(h.con(90), true, StrBasTarih, StrBitTarih, 0, false);
+
+                    liste1.strBasTarih = StrBasTarih.ToString();
+                    liste1.strBitTarih = StrBitTarih.ToString();
+
+                    liste.Add(liste1);
+                }
+
+                return liste;
+            }
+            catch (Exception ex)
+            {
+                dbHelper h = new dbHelper();
+                Log.Yzdb(h.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
+                return new List<ZRapor>();
+            }
+        }
+
+        /// <summary>
+        /// Totals paid amounts per table for each day in the window. The result is sorted newest
+        /// day first and, within a day, largest total first.
+        /// </summary>
+        private static List<SunucuMasaSatis> AlMasaSatis(int SunucuGun)
+        {
+            try
+            {
+                dbHelper h = new dbHelper();
+                DateTime bas = Tarih.GunBasi(DateTime.Today);
+                DateTime bit = Tarih.GunSonu(DateTime.Today);
+
+                int Sayi = SunucuGun * -1;
+
+                List<SunucuMasaSatis> liste = new List<SunucuMasaSatis>();
+                for (int i = 0; i > Sayi; i--)
+                {
+                    DateTime BasTarih = DateTime.Today;
+                    DateTime BitTarih = DateTime.Today;
+
+                    BasTarih = bas.AddDays(i);
+                    BitTarih = bit.AddDays(i);
+
+                    BasTarih = Tarih.GunBasi(BasTarih);
+                    BitTarih = Tarih.GunSonu(BitTarih);
+
+                    var Fis = Liste.Fis(h.con(90), true, BasTarih, BitTarih, 16, false, true , 0 , true);
+                    // Receipts with the same table name on the same day are merged into one row.
+                    var Liste1 = Fis.GroupBy(x => x.MasaAd)
+                        .Select(g => new SunucuMasaSatis()
+                        {
+                            Tarih = BasTarih,
+                            Masa = g.Key,
+                            Tutar = g.Sum(x => x.OdenenTutar)
+                        }).OrderByDescending(x => x.Tutar).ToList();
+
+                    liste.AddRange(Liste1);
+                }
+                var Liste2 = liste.OrderByDescending(x => x.Tarih).ThenByDescending(x => x.Tutar).ToList();
+
+                return Liste2;
+            }
+            catch (Exception ex)
+            {
+                dbHelper h = new dbHelper();
+                Log.Yzdb(h.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
+                return new List<SunucuMasaSatis>();
+            }
+        }
+
+
+        /// <summary>
+        /// Same as AlMasaSatis, but grouped by the user on the receipt instead of by table.
+        /// </summary>
+        private static List<SunucuGarsonSatis> AlGarsonSatis(int SunucuGun)
+        {
+            try
+            {
+                dbHelper h = new dbHelper();
+                DateTime bas = Tarih.GunBasi(DateTime.Today);
+                DateTime bit = Tarih.GunSonu(DateTime.Today);
+
+                int Sayi = SunucuGun * -1;
+
+                List<SunucuGarsonSatis> liste = new List<SunucuGarsonSatis>();
+                for (int i = 0; i > Sayi; i--)
+                {
+                    DateTime BasTarih = DateTime.Today;
+                    DateTime BitTarih = DateTime.Today;
+
+                    BasTarih = bas.AddDays(i);
+                    BitTarih = bit.AddDays(i);
+
+                    BasTarih = Tarih.GunBasi(BasTarih);
+                    BitTarih = Tarih.GunSonu(BitTarih);
+
+                    var Fis = Liste.Fis(h.con(90), true, BasTarih, BitTarih, 16, false,true, 0 , true);
+                    var Liste1 = Fis.GroupBy(x => x.Kullanici)
+                        .Select(g => new SunucuGarsonSatis()
+                        {
+                            Tarih = BasTarih,
+                            Garson = g.Key,
+                            Tutar = g.Sum(x => x.OdenenTutar)
+                        }).OrderByDescending(x => x.Tutar).ToList();
+
+                    liste.AddRange(Liste1);
+                }
+                var Liste2 = liste.OrderByDescending(x => x.Tarih).ThenByDescending(x => x.Tutar).ToList();
+
+                return Liste2;
+            }
+            catch (Exception ex)
+            {
+                dbHelper h = new dbHelper();
+                Log.Yzdb(h.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
+                return new List<SunucuGarsonSatis>();
+            }
+        }
+    }
+}
