@@ -442,7 +442,7 @@ namespace Lib
         /// <param name="con">Veritabanı Bağlantısı</param>
         /// <param name="FisId">Fiş Id</param>
         /// <returns></returns>
-        public static frFis Fis(SqlConnection con, int FisId, bool Detay, bool Odemeler)
+        public static frFis Fis(SqlConnection con, int FisId, bool Detay = true, bool Odemeler = true)
         {
             try
             {
@@ -861,7 +861,7 @@ namespace Lib
         /// <param name="con">Veritabanı Bağlantısı</param>
         /// <param name="Id">Urun Id</param>
         /// <returns></returns>
-        public static frUrun Urun(SqlConnection con, int Id, bool Ilaveler)
+        public static frUrun Urun(SqlConnection con, int Id, bool Ilaveler = false)
         {
             try
             {

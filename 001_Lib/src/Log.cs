@@ -128,7 +128,7 @@ namespace Lib
         /// returns false. The result of LogYazDb is ignored, so true only means no exception was
         /// thrown here.
         /// </summary>
-        public static bool Yzdb(SqlConnection con, Exception exc, string form, string islem, string detay)
+        public static bool Yzdb(SqlConnection con, Exception exc, string form, string islem, string detay = "")
         {
             try
             {

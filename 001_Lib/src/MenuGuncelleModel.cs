@@ -89,5 +89,6 @@ namespace Lib
         public string Salon { set; get; }
         public int EpId { set; get; }
         public byte[] QRByte { set; get; }
+        public bool Aktif { set; get; }
     }
 }

@@ -7,5 +7,6 @@ namespace Lib
     {
         public string Ad { get; set; }
         public decimal Tutar { get; set; }
+        public bool Aktif { get; set; }
     }
 }

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace Lib
+{
+    /// <summary>
+    /// Time of the last change written to the database.
+    /// </summary>
+    public class frBilgi : Entity
+    {
+        public DateTime SonVtIslem { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace Lib
+{
+    /// <summary>
+    /// A customer account with its balance and statement lines.
+    /// </summary>
+    public class frCari : Entity
+    {
+        public bool Aktif { get; set; }
+        public string Ad { get; set; }
+        public int Tip { get; set; }
+        public string Telefon { get; set; }
+        public string Adres { get; set; }
+        public decimal Borc { get; set; }
+        public decimal Alacak { get; set; }
+        public decimal Hesap { get; set; }
+        public List<frFisDetay> Ekstre { get; set; }
+    }
+}

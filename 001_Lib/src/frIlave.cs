@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Lib
+{
+    /// <summary>
+    /// An extra that can be added to a product.
+    /// </summary>
+    public class frIlave : Entity
+    {
+        public int UrunId { get; set; }
+        public string Ad { get; set; }
+        public decimal Fiyat { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Lib
+{
+    /// <summary>
+    /// An ingredient of a product's recipe.
+    /// </summary>
+    public class frUrunRecete : Entity
+    {
+        public int UrunId { get; set; }
+        public int MalzemeId { get; set; }
+        public decimal Miktar { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace Lib
+{
+    /// <summary>
+    /// A package order waiting on the QR menu.
+    /// </summary>
+    public class mnPaket : Entity
+    {
+    }
+}

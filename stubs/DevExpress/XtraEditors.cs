@@ -1,0 +1,50 @@
+// Stand-in for DevExpress.XtraEditors: plain Windows Forms controls with the members the tray
+// program's designer sets.
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace DevExpress.XtraEditors
+{
+    public enum ImageLocation { Default, TopCenter, TopLeft, TopRight, MiddleCenter, MiddleLeft, MiddleRight, BottomCenter, BottomLeft, BottomRight }
+
+    public class PanelControl : Panel, ISupportInitialize
+    {
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class AppearanceOptions
+    {
+        public bool UseFont { get; set; }
+    }
+
+    public class AppearanceObject
+    {
+        private readonly Control sahip;
+        public AppearanceObject(Control sahip) { this.sahip = sahip; }
+        public AppearanceOptions Options { get; } = new AppearanceOptions();
+        public Font Font
+        {
+            get { return sahip.Font; }
+            set { sahip.Font = value; }
+        }
+    }
+
+    public class SimpleButton : Button
+    {
+        public SimpleButton() { Appearance = new AppearanceObject(this); }
+        public AppearanceObject Appearance { get; }
+
+        public ImageLocation ImageLocation
+        {
+            get { return ImageAlign == ContentAlignment.MiddleRight ? ImageLocation.MiddleRight : ImageLocation.Default; }
+            set { ImageAlign = value == ImageLocation.MiddleRight ? ContentAlignment.MiddleRight : ContentAlignment.MiddleCenter; }
+        }
+    }
+}
+
+namespace DevExpress.Data.IO
+{
+    internal static class NamespaceMarker { }
+}
