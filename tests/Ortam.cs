@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Lib;
 using Xunit;
 
@@ -32,5 +33,28 @@ namespace Tests
         }
 
         public static void Hazirla() { }
+
+        /// <summary>
+        /// The report layouts at the path the tray program loads them from; with MONO_IOMAP=all,
+        /// C:\PelbeDor\Masa is the folder C:/PelbeDor/Masa under the working folder.
+        /// </summary>
+        public static void Yerlesim()
+        {
+            Directory.CreateDirectory("C:/PelbeDor/Masa");
+            foreach (var ad in new[] { "Adisyon.repx", "Mutfak.repx" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Masa", ad), "C:/PelbeDor/Masa/" + ad, true);
+        }
+
+        /// <summary>
+        /// What the DevExpress stand-in printed to the named printer, emptied for the next read.
+        /// </summary>
+        public static string Yazilan(string yazici)
+        {
+            string dosya = yazici + ".txt";
+            if (!File.Exists(dosya)) return "";
+            string metin = File.ReadAllText(dosya);
+            File.Delete(dosya);
+            return metin;
+        }
     }
 }

@@ -4,7 +4,6 @@
 // text to "<printer name>.txt" in the working folder, so a run can read what was printed.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -28,8 +27,14 @@ namespace DevExpress.XtraReports.UI
 
         public void LoadLayout(string fileName)
         {
-            if (!File.Exists(fileName)) throw new Exception("File not found.");
-            sablon = File.ReadAllLines(fileName, Encoding.UTF8);
+            try
+            {
+                sablon = File.ReadAllLines(fileName, Encoding.UTF8);
+            }
+            catch (IOException)
+            {
+                throw new Exception("File not found.");
+            }
         }
 
         public void Print(string printerName)
@@ -41,7 +46,7 @@ namespace DevExpress.XtraReports.UI
                 Yaz(yazi, sablon, ref satir, kayit);
             }
             string dosya = string.Concat(printerName.Split(Path.GetInvalidFileNameChars())) + ".txt";
-            File.AppendAllText(dosya, yazi.ToString(), Encoding.UTF8);
+            File.AppendAllText(dosya, yazi.ToString(), new UTF8Encoding(false));
         }
 
         public void Dispose() { }

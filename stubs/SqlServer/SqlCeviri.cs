@@ -67,7 +67,8 @@ namespace System.Data.SqlClient
             }
 
             // Statements run together without ';' are separated.
-            sql = Regex.Replace(sql, @"(?<=[^\s;(])(\s+)(?=(INSERT|UPDATE|DELETE)\b|select\s+lastval\(\))", ";$1", B);
+            sql = Regex.Replace(sql, @"(?<=[^\s;(])(\s+)(?=(INSERT|UPDATE|DELETE)\b)", ";$1", B);
+            sql = Regex.Replace(sql, @"(?<=[^\s;])(\s*)(?=select\s+lastval\(\))", ";$1", B);
             return Ac(sql);
         }
 
