@@ -1,0 +1,75 @@
+using System;
+using Lib;
+using Xunit;
+
+namespace Tests
+{
+    public class YardimciTests
+    {
+        [Fact]
+        public void BicimlerVeTarihler()
+        {
+            Assert.Equal("12.5", Format.Fyt(12.5m));
+            Assert.Equal("0.12346", Format.Dec(0.123456m));
+            Assert.Equal("N'Ali Veli'", Format.Str(" Ali' Veli "));
+            Assert.Equal("N''", Format.Str(null));
+            Assert.Equal("'2020.01.31 14:05:00'", Format.Trh(new DateTime(2020, 1, 31, 14, 5, 0), true));
+            Assert.Equal("'2020.01.31'", Format.Trh(new DateTime(2020, 1, 31, 14, 5, 0), false));
+            Assert.Equal("1", Format.Bit(true));
+            Assert.Equal(0, Format.StringToInt("x"));
+            Assert.Equal(new DateTime(2024, 5, 6, 23, 59, 59), Tarih.GunSonu(new DateTime(2024, 5, 6, 10, 0, 0)));
+            Assert.Equal(new DateTime(2024, 5, 6, 10, 0, 0), Tarih.HaftaBasi(new DateTime(2024, 5, 12, 10, 0, 0)));
+            Assert.Equal(new DateTime(2020, 8, 7), Tarih.TarihToparla("07.08.2020 10:30"));
+            Assert.Equal(DateTime.Today, Tarih.TarihToparla("bozuk"));
+        }
+
+        [Fact]
+        public void EskiTarihNullOlur()
+        {
+            Assert.Equal("NULL", Format.Trh(DateTime.MinValue, true));
+            Assert.Equal("NULL", Format.Trh(DateTime.Today.AddYears(-51), false));
+            Assert.NotEqual("NULL", Format.Trh(DateTime.Today.AddYears(-49), false));
+        }
+
+        [Fact]
+        public void SayiKontrolleri()
+        {
+            Assert.False(Genel.DecimalKontrol("0"));
+            Assert.True(Genel.DecimalKontrolSifirli("0"));
+            Assert.False(Genel.DecimalKontrol("10000000"));
+            Assert.False(Genel.DecimalKontrol("abc"));
+            Assert.Equal(0m, Genel.Decimalle("-3"));
+            Assert.True(Genel.IntKontrol("0"));
+            Assert.False(Genel.IntKontrol("-1"));
+        }
+
+        [Fact]
+        public void BarkodKontrolHanesi()
+        {
+            Assert.Equal("4006381333931", Genel.BarkodOlustur("400638133393"));
+            Assert.Equal("8690000000029", Genel.BarkodOlustur("8690000000021"));
+            // A weighted sum that is already a multiple of ten gives check digit 0.
+            Assert.Equal("8690000000050", Genel.BarkodOlustur("869000000005"));
+        }
+
+        [Fact]
+        public void MetinVeSureYardimcilari()
+        {
+            Ayar.IsimlerBuyuk = true;
+            Assert.Equal("ÇAY", Genel.KelimeDuzelt("çay"));
+            Ayar.IsimlerBuyuk = false;
+            Assert.Equal("Sıcak Çay", Genel.KelimeDuzelt("sıcak ÇAY"));
+
+            Global.Firma = new frFirma { AktarimAraligiDakika = 10 };
+            Assert.Equal(600000, Genel.MobilSureOgren());
+            Global.Firma = new frFirma { AktarimAraligiDakika = 90 };
+            Assert.Equal(1800000, Genel.MobilSureOgren());
+            Global.Firma = null;
+
+            var simdi = new DateTime(2026, 1, 1, 12, 0, 0);
+            Assert.Contains("3 gün 2 saat", Genel.LisansDoluyorMesajiOlustur(simdi.AddDays(3).AddHours(2), simdi));
+            Assert.Contains("Lisans süresi doldu", Genel.LisansDoluyorMesajiOlustur(simdi, simdi));
+            Assert.Equal(DateTime.Today >= new DateTime(2026, 3, 13), Genel.SaatKontrol());
+        }
+    }
+}
