@@ -35,6 +35,40 @@ namespace Tests
         public static void Hazirla() { }
 
         /// <summary>
+        /// The connection maker the library's callers use.
+        /// </summary>
+        public static readonly dbHelper Db = new dbHelper();
+
+        private static int kategori;
+
+        /// <summary>
+        /// Adds a product in a shared category through Ekle.Urun.
+        /// </summary>
+        public static int Urun(string ad, decimal fiyat = 0, int yazici = 0)
+        {
+            if (kategori == 0) kategori = Ekle.Kategori(Db.con(), 0, "Genel", 0);
+            return Ekle.Urun(Db.con(), new frUrun { Ad = ad, KategoriId = kategori, SatisFiyat = fiyat, YaziciId = yazici });
+        }
+
+        /// <summary>
+        /// Adds a receipt through Ekle.Fis and gives it back with its new id.
+        /// </summary>
+        public static frFis Fis(int tip, int depo = 0, int cari = 0, int hedef = 0)
+        {
+            var f = new frFis { Tip = tip, KaynakId = depo, HedefId = hedef, CariId = cari, KullaniciId = 1, Tarih = DateTime.Now, AcilisTarih = DateTime.Now };
+            f.Id = Ekle.Fis(Db.con(), f);
+            return f;
+        }
+
+        /// <summary>
+        /// Adds a line through Ekle.FisDetay, which keeps the stock as the program does.
+        /// </summary>
+        public static int Satir(frFis fis, int urun, decimal miktar, decimal fiyat)
+        {
+            return Ekle.FisDetay(Db.con(), new frFisDetay { FisId = fis.Id, UrunId = urun, CariId = fis.CariId, Miktar = miktar, Fiyat = fiyat, KullaniciId = 1 }, fis);
+        }
+
+        /// <summary>
         /// The report layouts at the path the tray program loads them from; with MONO_IOMAP=all,
         /// C:\PelbeDor\Masa is the folder C:/PelbeDor/Masa under the working folder.
         /// </summary>

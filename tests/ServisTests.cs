@@ -45,7 +45,7 @@ namespace Tests
             int yazici = Yazici("Mutfak");
             string adisyon = "Adisyon" + yazici;
             Reg.KaydetYazici("Adisyon", adisyon);
-            int urun = Ekle.Urun(new dbHelper().con(), new frUrun { Ad = "Köfte", SatisFiyat = 100, YaziciId = yazici });
+            int urun = Ortam.Urun("Köfte", 100, yazici);
             int masa = AcikMasa("Bahçe 1", out frFis fis);
             int satir = Satir(fis, urun, 5, 2);
             int istek = Ekle.Fis(new dbHelper().con(), new frFis { Tip = 18, MasaId = masa });
@@ -74,7 +74,7 @@ namespace Tests
         public void YoluOlmayanYaziciyaBasilmaz()
         {
             int yazici = Yazici(null);
-            int urun = Ekle.Urun(new dbHelper().con(), new frUrun { Ad = "Pilav", SatisFiyat = 100, YaziciId = yazici });
+            int urun = Ortam.Urun("Pilav", 100, yazici);
             AcikMasa("Bahçe 2", out frFis fis);
             int satir = Satir(fis, urun, 2, 0);
 
@@ -90,7 +90,7 @@ namespace Tests
         {
             Global.AktifKullanici = new frKullanici { Id = kullanici, Ad = "Ayşe" };
             int yazici = Yazici("Izgara");
-            int urun = Ekle.Urun(new dbHelper().con(), new frUrun { Ad = "Şiş", SatisFiyat = 100, YaziciId = yazici });
+            int urun = Ortam.Urun("Şiş", 100, yazici);
             int masa = AcikMasa("Bahçe 3", out frFis fis);
             int a = Satir(fis, urun, 2, 0);
             int b = Satir(fis, urun, 3, 2);
