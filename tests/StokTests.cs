@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using Lib;
+using Xunit;
+
+namespace Tests
+{
+    public class StokTests
+    {
+        public StokTests() { Ortam.Hazirla(); Ayar.RestoranModu = false; }
+
+        private static dbHelper Db => Ortam.Db;
+
+        private static decimal Tutulan(int urun, int depo)
+        {
+            return Liste.UrunlerStok(Db.con(), depo).Single(u => u.Id == urun).Stok;
+        }
+
+        [Fact]
+        public void FisTipineGoreStokTutulur()
+        {
+            int depo = Ekle.Depo(Db.con(), 0, "Depo A", true);
+            int depo2 = Ekle.Depo(Db.con(), 0, "Depo B", true);
+            int urun = Ortam.Urun("Un");
+
+            Ortam.Satir(Ortam.Fis(3, depo), urun, 10, 1);
+            Assert.Equal(10m, Tutulan(urun, depo));
+            Ortam.Satir(Ortam.Fis(1, depo), urun, 3, 2);
+            Assert.Equal(7m, Tutulan(urun, depo));
+            Ortam.Satir(Ortam.Fis(9, depo), urun, 4, 2);
+            Assert.Equal(7m, Tutulan(urun, depo));
+            Ortam.Satir(Ortam.Fis(7, depo), urun, 1, 2);
+            Assert.Equal(8m, Tutulan(urun, depo));
+            Ortam.Satir(Ortam.Fis(8, depo), urun, 20, 0);
+            Assert.Equal(20m, Tutulan(urun, depo));
+            Ortam.Satir(Ortam.Fis(11, depo, 0, depo2), urun, 5, 0);
+            Assert.Equal(15m, Tutulan(urun, depo));
+            Assert.Equal(5m, Tutulan(urun, depo2));
+            // The stock function gives the same figure from the receipt lines.
+            Assert.Equal(15m, Bilgi.UrunStokfnc(Db.con(), urun, depo).Stok);
+            Assert.Equal(5m, Liste.UrunlerStokFnc(Db.con(), depo2, urun).Single().Stok);
+
+            var hareket = Liste.UrunHareket(Db.con(), urun, depo);
+            Assert.Equal(15m, hareket.Last().Stok);
+            Assert.Contains(hareket, h => h.Tip == 11 && h.IslemTipi.EndsWith("Alıcı Depo  : Depo B"));
+            Ortam.Satir(Ortam.Fis(14, depo), urun, 2, 0);
+            Assert.Equal(13m, Tutulan(urun, depo));
+
+            Genel.Sorgu(Db.con(), $"update frStok set Stok = 0 where UrunId = {urun}");
+            Assert.True(Genel.TopluStokHesapla());
+            Assert.Equal(13m, Tutulan(urun, depo));
+            Assert.Equal(5m, Tutulan(urun, depo2));
+        }
+
+        [Fact]
+        public void DepolarVeAnaDepo()
+        {
+            int depo = Ekle.Depo(Db.con(), 0, "Şube", true);
+            Assert.Equal("Şube", Bilgi.Depo(Db.con(), "Şube").Ad);
+            Assert.Contains(Liste.Depo(Db.con()), d => d.Id == depo);
+            Sil.Depo(Db.con(), depo);
+            Assert.DoesNotContain(Liste.Depo(Db.con()), d => d.Id == depo);
+            Assert.Null(Bilgi.Depo(Db.con(), -1));
+
+            int urun = Ortam.Urun("Su");
+            Ortam.Satir(Ortam.Fis(3, 1), urun, 6, 1);
+            Assert.Equal(6m, Bilgi.UrunStoklu(Db.con(), urun).Stok);
+            Assert.Equal(6m, Bilgi.Stok(Db.con(), urun).Stok);
+            Ekle.Urun(Db.con(), new frUrun { Id = urun, Ad = "Su", KategoriId = Bilgi.Urun(Db.con(), urun).KategoriId, Minimal = 10, Aktif = true });
+            Assert.Contains(Liste.UrunlerMinimal(Db.con()), u => u.Id == urun);
+        }
+    }
+}
