@@ -24,6 +24,8 @@ namespace Tests
             Reg.sqlkullanici = Reg.OkuSQL("SQLUser");
             Reg.sqlparola = Reg.OkuSQL("SQLPass");
             Global.AktifKullanici = new frKullanici { Id = 1, Ad = "Test" };
+            // The library's C:\ paths land under the working folder.
+            Directory.CreateDirectory("C:");
             Global.AktifKullaniciId = 1;
         }
 

@@ -1,4 +1,8 @@
 using System;
+using System.IO;
+using System.Net;
+using System.Web;
+using System.Web.SessionState;
 using Lib;
 using Xunit;
 
@@ -70,6 +74,57 @@ namespace Tests
             Assert.Contains("3 gün 2 saat", Genel.LisansDoluyorMesajiOlustur(simdi.AddDays(3).AddHours(2), simdi));
             Assert.Contains("Lisans süresi doldu", Genel.LisansDoluyorMesajiOlustur(simdi, simdi));
             Assert.Equal(DateTime.Today >= new DateTime(2026, 3, 13), Genel.SaatKontrol());
+        }
+
+        [Fact]
+        public void MakineBilgileri()
+        {
+            Ortam.Hazirla();
+            string makine = File.ReadAllText("/etc/machine-id").Trim();
+            Assert.Equal(makine.Substring(0, 8).ToUpperInvariant(), Genel.GetCDiskSerial());
+            Assert.NotEqual("", Genel.GetBiosSerial());
+            Assert.NotEqual("", Genel.GetAnakartSeri());
+            Assert.Equal("ABC" + Genel.GetCDiskSerial() + "DEF", Genel.GetFirmaKod("XXXXABCDEF"));
+            Assert.Equal(Dns.GetHostName(), Genel.GetPcAdi());
+            Assert.Equal(Dns.GetHostName(), Genel.BilgisayarAdiOgren());
+            Assert.True(IPAddress.TryParse(Genel.GetLocalIp(), out _));
+            Assert.Matches("^[0-9A-F]*$", Genel.GetMacAdres() ?? "");
+            Assert.Equal("", Genel.EkranHelper.EkranBoyutuOgren());
+        }
+
+        private static HttpContext Istek(string sorgu, string cerez)
+        {
+            // The web host's part: the application's paths that System.Web reads its settings by.
+            foreach (var ad in new[] { ".appPath", ".hostingInstallDir" }) AppDomain.CurrentDomain.SetData(ad, AppDomain.CurrentDomain.BaseDirectory);
+            foreach (var ad in new[] { ".appVPath", ".hostingVirtualPath" }) AppDomain.CurrentDomain.SetData(ad, "/");
+            AppDomain.CurrentDomain.SetData(".appId", "pos");
+            var istek = new HttpRequest("", "http://localhost/satis", sorgu);
+            if (cerez != null) istek.Cookies.Add(new HttpCookie("AktifKullaniciId", cerez));
+            var baglam = new HttpContext(istek, new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(baglam, new HttpSessionStateContainer("s1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            return baglam;
+        }
+
+        [Fact]
+        public void WebKullanicisiSiraIleBulunur()
+        {
+            HttpContext.Current = Istek("AktifKullaniciId=7", "9");
+            HttpContext.Current.Session["AktifKullaniciId"] = 5;
+            Assert.Equal(5, Genel.OgrenAktifKullanici());
+            Assert.Equal("5", HttpContext.Current.Response.Cookies["AktifKullaniciId"].Value);
+
+            HttpContext.Current = Istek("AktifKullaniciId=7", "9");
+            Assert.Equal(7, Genel.OgrenAktifKullanici());
+            Assert.Equal(7, HttpContext.Current.Session["AktifKullaniciId"]);
+
+            HttpContext.Current = Istek("", "9");
+            Assert.Equal(9, Genel.OgrenAktifKullanici());
+            Assert.Equal(9, HttpContext.Current.Session["AktifKullaniciId"]);
+
+            HttpContext.Current = Istek("", null);
+            Assert.Equal(0, Genel.OgrenAktifKullanici());
+            HttpContext.Current = null;
         }
     }
 }

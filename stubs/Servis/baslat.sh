@@ -3,14 +3,14 @@
 # fresh schema (stubs/SqlServer/setup.sh), the SQL settings and the printer settings in Mono's
 # registry (Yazici\Adisyon for bills, Yazici\1 for the kitchen printer with Id 1), a run folder
 # run/ in which the report layouts stand at C:\PelbeDor\Masa (reached through MONO_IOMAP=all),
-# and Xvfb when no display is set. What is "printed" lands in run/<printer name>.txt.
+# the Windows path library, and Xvfb when no display is set. What is "printed" lands in run/<printer name>.txt.
 set -e
 ROOT=$(cd "$(dirname "$0")/../.." && pwd)
 BIN=$ROOT/002_Servis/bin/Debug/net48
 RUN=$ROOT/run
 export SQL_SERVER=${SQL_SERVER:-127.0.0.1} SQL_DATA=${SQL_DATA:-posdb} SQL_USER=${SQL_USER:-posuser} SQL_PASS=${SQL_PASS:-pospass}
 dotnet build "$ROOT/002_Servis/Servis.csproj" -nologo -v q
-bash "$ROOT/stubs/SqlServer/setup.sh"
+bash "$ROOT/stubs/hazirla.sh"
 mkdir -p "$RUN/C:/PelbeDor/Masa"
 cp "$BIN"/Masa/*.repx "$RUN/C:/PelbeDor/Masa/"
 mcs -nologo -r:"$BIN/Lib.dll" -out:"$RUN/ayarla.exe" "$ROOT/stubs/Servis/ayarla.cs"
@@ -22,4 +22,4 @@ if [ -z "$DISPLAY" ]; then
   export DISPLAY=:97
   sleep 1
 fi
-MONO_IOMAP=all exec mono "$BIN/Servis.exe"
+MONO_IOMAP=all LD_PRELOAD="$ROOT/stubs/WinPath/winpath.so" exec mono "$BIN/Servis.exe"

@@ -90,7 +90,7 @@ namespace System.Data.SqlClient
                 if (s.StartsWith("@")) return Convert.ToString(parametreler[s.Substring(1)].Value);
                 return s.Trim('[', ']', '\'').Replace("]]", "]").Replace("''", "'");
             }
-            string veritabani = Deger(m.Groups[1].Value), dosya = Deger(m.Groups[2].Value);
+            string veritabani = Deger(m.Groups[1].Value), dosya = Deger(m.Groups[2].Value).Replace('\\', Path.DirectorySeparatorChar);
             try
             {
                 using (File.Open(dosya, FileMode.Create, FileAccess.Write)) { }
