@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using Newtonsoft.Json.Linq;
 using Lib;
 using Xunit;
 
@@ -91,6 +93,24 @@ namespace Tests
             string metin = File.ReadAllText(dosya);
             File.Delete(dosya);
             return metin;
+        }
+
+        /// <summary>
+        /// What arrived at the web stand-in that stubs/Web/kur.sh started, of one kind.
+        /// </summary>
+        public static JArray Gelenler(string tur)
+        {
+            return JArray.Parse(new WebClient().DownloadString("https://api.velrozo.example/_standin/" + tur));
+        }
+
+        /// <summary>
+        /// Adds a record of one kind to the web stand-in's store.
+        /// </summary>
+        public static void Kaydet(string tur, object kayit)
+        {
+            var w = new WebClient();
+            w.Headers[HttpRequestHeader.ContentType] = "application/json";
+            w.UploadString("https://api.velrozo.example/_standin/" + tur, Newtonsoft.Json.JsonConvert.SerializeObject(kayit));
         }
     }
 }

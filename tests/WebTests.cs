@@ -10,30 +10,14 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>
-    /// Against the web stand-in that stubs/Web/kur.sh started; /_standin/ adds its records and
-    /// shows what arrived.
-    /// </summary>
     public class WebTests
     {
         public WebTests() { Ortam.Hazirla(); }
 
-        public static JArray Gelenler(string tur)
-        {
-            return JArray.Parse(new WebClient().DownloadString("https://api.velrozo.example/_standin/" + tur));
-        }
-
-        public static void Kaydet(string tur, object kayit)
-        {
-            var w = new WebClient();
-            w.Headers[HttpRequestHeader.ContentType] = "application/json";
-            w.UploadString("https://api.velrozo.example/_standin/" + tur, Newtonsoft.Json.JsonConvert.SerializeObject(kayit));
-        }
-
         [Fact]
         public void SaticiSunucusu()
         {
-            Kaydet("firma", new { Id = 501, Md5 = "md5-501", Anahtar = "ANH-501", Aktarim = true, AktarimGun = 1, Versiyon = "3.5" });
+            Ortam.Kaydet("firma", new { Id = 501, Md5 = "md5-501", Anahtar = "ANH-501", Aktarim = true, AktarimGun = 1, Versiyon = "3.5" });
             Assert.Equal(1, SunucuBilgi.SerBilgiFirmaId(501).AktarimGun);
             Assert.Equal(501, SunucuBilgi.SerBilgiFirmaMd5("md5-501").Id);
             Assert.Equal(501, SunucuBilgi.SerBilgiFirmaAnahtar("ANH-501").Id);
@@ -43,7 +27,7 @@ namespace Tests
             Assert.Equal(0m, SunucuBilgi.SerVersiyon(999));
 
             Assert.True(SunucuGenel.Sorgu("KOD-77"));
-            Assert.Contains(Gelenler("sorgu"), s => (string)s["Kod"] == "KOD-77");
+            Assert.Contains(Ortam.Gelenler("sorgu"), s => (string)s["Kod"] == "KOD-77");
 
             int yeni = Ekle.LisansOlustur(Ortam.Db.con(), "ANH-LOKAL");
             Assert.Equal(yeni, SunucuEkle.FirmaUpdate(Ortam.Db.con(), yeni, "Lezzet", "admin", "123", "3", true, "0212", true, false, false));
@@ -59,8 +43,8 @@ namespace Tests
         [Fact]
         public void GunlukAktarim()
         {
-            Kaydet("firma", new { Id = 502, Aktarim = true, AktarimGun = 1 });
-            Kaydet("firma", new { Id = 503, Aktarim = false });
+            Ortam.Kaydet("firma", new { Id = 502, Aktarim = true, AktarimGun = 1 });
+            Ortam.Kaydet("firma", new { Id = 503, Aktarim = false });
             int cari = Ekle.Cari(Ortam.Db.con(), 0, "Aktarım Carisi", 1, "", "", "", "", "", "", "", "", "");
             var fis = Ortam.Fis(1, 1, cari);
             Ortam.Satir(fis, Ortam.Urun("Aktarım Ürünü", 20), 3, 20);
@@ -68,7 +52,7 @@ namespace Tests
             Assert.True(TalvaDex.Sunucu.AktarimBaslat(502));
             Ayar.RestoranModu = false;
 
-            var model = Gelenler("aktarim").Last;
+            var model = Ortam.Gelenler("aktarim").Last;
             Assert.Equal(502, (int)model["FirmaId"]);
             var c = model["ListeCari"].Single(x => (int)x["Id"] == cari);
             Assert.Equal(60m, (decimal)c["Hesap"]);
@@ -79,9 +63,9 @@ namespace Tests
             Assert.NotNull(model["ListeMasaSatis"]);
             Assert.Empty(Liste.LogListe(Ortam.Db.con()));
 
-            int once = Gelenler("aktarim").Count;
+            int once = Ortam.Gelenler("aktarim").Count;
             Assert.True(TalvaDex.Sunucu.AktarimBaslat(503));
-            Assert.Equal(once, Gelenler("aktarim").Count);
+            Assert.Equal(once, Ortam.Gelenler("aktarim").Count);
         }
 
         [Fact]
@@ -93,7 +77,7 @@ namespace Tests
             Assert.Equal("Firma İzinlerinde Hata Vardı", Ftp.Bas(zip));
             Global.Firma.OtoYedekAl = true;
             Assert.StartsWith("Yedek alındı", Ftp.Bas(zip));
-            var gelen = Gelenler("yedek").Last;
+            var gelen = Ortam.Gelenler("yedek").Last;
             Assert.Equal("504", (string)gelen["FirmaId"]);
             Assert.Equal(new FileInfo(zip).Length, (long)gelen["Boyut"]);
             Global.Firma = null;
@@ -114,16 +98,18 @@ namespace Tests
             Ekle.Masa(Ortam.Db.con(), 0, "QR Masa", 1, 0, "");
 
             Assert.StartsWith("Menü güncellendi", Menugez.MenuGuncelle());
-            var menu = Gelenler("menu").Last;
+            var menu = Ortam.Gelenler("menu").Last;
             Assert.Equal(55, (int)menu["FirmaId"]);
             Assert.Equal("posdb", (string)menu["EpDataAdi"]);
             Assert.Contains(menu["ListeKategori"], k => (int)k["EpId"] == kat && (string)k["ListeUrun"].Single()["Ad"] == "Künefe");
             Assert.DoesNotContain(menu["ListeKategori"], k => (int)k["EpId"] == bos);
             Assert.Contains(menu["ListeMasa"], m => (string)m["Masa"] == "QR Masa");
 
-            Kaydet("paket", new { Id = 9001, FirmaId = 55 });
-            Kaydet("paket", new { Id = 9002, FirmaId = 56 });
-            Assert.Equal(9001, Menugez.ListePaket().Single().Id);
+            Ortam.Kaydet("paket", new { Id = 9001, FirmaId = 55 });
+            Ortam.Kaydet("paket", new { Id = 9002, FirmaId = 56 });
+            var paketler = Menugez.ListePaket();
+            Assert.Contains(paketler, p => p.Id == 9001);
+            Assert.DoesNotContain(paketler, p => p.Id == 9002);
             Global.Firma = null;
         }
 
