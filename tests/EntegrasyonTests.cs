@@ -84,12 +84,12 @@ namespace Tests
             string cevap = Pavo.Sat(Ortam.Db.con(), fis.Id, "", "", "", "");
             Assert.Contains("InvoiceNo", cevap);
             var belge = JObject.Parse(cevap)["Data"];
-            Assert.Equal(new[] { "Mantı", "Gazoz" }, belge["AddedSaleItems"].Select(k => (string)k["Name"]));
+            Assert.Equal(new[] { "Gazoz", "Mantı" }, belge["AddedSaleItems"].Select(k => (string)k["Name"]).OrderBy(a => a));
             Assert.Equal(10m, (decimal)belge["AddedPriceEffects"].Single()["Amount"]);
             Assert.Equal(110m, (decimal)belge["GrossPrice"]);
             Assert.Equal(100m, (decimal)belge["TotalPrice"]);
             var satis = Ortam.Gelenler("pavo").Last["Sale"];
-            Assert.Equal(new[] { "KDV10", "KDV20" }, satis["AddedSaleItems"].Select(k => (string)k["TaxGroupCode"]));
+            Assert.Equal(new[] { "Gazoz KDV20", "Mantı KDV10" }, satis["AddedSaleItems"].Select(k => k["Name"] + " " + k["TaxGroupCode"]).OrderBy(a => a));
             Assert.Equal(new[] { 1, 2 }, satis["PaymentInformations"].Select(o => (int)o["Mediator"]));
 
             int once = Ortam.Gelenler("pavo").Count;

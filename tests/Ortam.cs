@@ -43,7 +43,7 @@ namespace Tests
         /// </summary>
         public static readonly dbHelper Db = new dbHelper();
 
-        private static int kategori;
+        private static int kategori, sira;
 
         /// <summary>
         /// Adds a product in a shared category through Ekle.Urun.
@@ -59,7 +59,9 @@ namespace Tests
         /// </summary>
         public static frFis Fis(int tip, int depo = 0, int cari = 0, int hedef = 0)
         {
-            var f = new frFis { Tip = tip, KaynakId = depo, HedefId = hedef, CariId = cari, KullaniciId = 1, Tarih = DateTime.Now, AcilisTarih = DateTime.Now };
+            // Each receipt is a second later than the one before, so lists ordered by date keep the
+            // order the receipts were made in.
+            var f = new frFis { Tip = tip, KaynakId = depo, HedefId = hedef, CariId = cari, KullaniciId = 1, Tarih = DateTime.Now.AddSeconds(++sira), AcilisTarih = DateTime.Now };
             f.Id = Ekle.Fis(Db.con(), f);
             return f;
         }

@@ -18,6 +18,11 @@ namespace Tests
             Assert.Equal(1, Ekle.SonVtIslem(con));
             Assert.True((DateTime.Now - Bilgi.VtSonIslem(con)).TotalMinutes < 1);
             Ayar.RestoranModu = false;
+
+            string parola = Reg.sqlparola;
+            Reg.sqlparola = "yanlis";
+            Assert.False(Genel.SqlBaglantiKontrol(new dbHelper().con()));
+            Reg.sqlparola = parola;
         }
 
         [Fact]
