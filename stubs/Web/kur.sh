@@ -10,7 +10,8 @@ ADLAR="api.velrozo.example api.vendor.example api.yedeksunucu.example api.qrmenu
 for ad in $ADLAR; do
   grep -q "[[:space:]]$ad\$" /etc/hosts || echo "127.0.0.1 $ad" >> /etc/hosts
 done
-S=sertifika
+# The authority is made once a machine, so every clone on it shares what the stores trust.
+S=/etc/pos-standin
 mkdir -p $S
 if [ ! -f $S/sunucu.crt ]; then
   openssl req -x509 -newkey rsa:2048 -nodes -keyout $S/ca.key -out $S/ca.crt -days 3650 -subj "/CN=POS stand-in CA" 2>/dev/null
@@ -19,13 +20,14 @@ if [ ! -f $S/sunucu.crt ]; then
   printf "subjectAltName=%s\nbasicConstraints=CA:FALSE\nextendedKeyUsage=serverAuth\n" "${SAN%,}" > $S/uzanti.cnf
   openssl x509 -req -in $S/sunucu.csr -CA $S/ca.crt -CAkey $S/ca.key -CAcreateserial -out $S/sunucu.crt -days 3650 -extfile $S/uzanti.cnf 2>/dev/null
 fi
-if ! cmp -s $S/ca.crt /usr/local/share/ca-certificates/pos-standin.crt; then
-  cp $S/ca.crt /usr/local/share/ca-certificates/pos-standin.crt
-  update-ca-certificates >/dev/null 2>&1
-fi
+cp $S/ca.crt /usr/local/share/ca-certificates/pos-standin.crt
+update-ca-certificates >/dev/null 2>&1
+# Mono's store keeps every authority it was ever given; only the current one may stay.
+grep -l "POS stand-in CA" /usr/share/.mono/certs/Trust/* ~/.config/.mono/certs/Trust/* 2>/dev/null | xargs -r rm -f
+cert-sync --quiet /etc/ssl/certs/ca-certificates.crt >/dev/null 2>&1 || true
 pkill -f "python3 .*stubs/Web/sunucu.py" || true
 sleep 0.5
-nohup python3 "$PWD/sunucu.py" > /tmp/pos-web.log 2>&1 &
+WEB_SERTIFIKA=$S nohup python3 "$PWD/sunucu.py" > /tmp/pos-web.log 2>&1 &
 for i in $(seq 50); do
   grep -q "ready" /tmp/pos-web.log 2>/dev/null && break
   sleep 0.2

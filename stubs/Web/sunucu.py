@@ -274,8 +274,7 @@ def baslat(sunucu):
 
 
 if __name__ == "__main__":
-    klasor = os.path.dirname(os.path.abspath(__file__))
-    sertifika = os.environ.get("WEB_SERTIFIKA", os.path.join(klasor, "sertifika"))
+    sertifika = os.environ.get("WEB_SERTIFIKA", "/etc/pos-standin")
     ThreadingHTTPServer.allow_reuse_address = True
     socketserver.ThreadingTCPServer.allow_reuse_address = True
     guvenli = ThreadingHTTPServer(("127.0.0.1", 443), Isleyici)
