@@ -54,30 +54,24 @@ namespace Tests
     {
         public CihazTests() { Ortam.Hazirla(); }
 
-        private static void Ayarla(string ad, string deger)
-        {
-            Reg.Kaydet(ad, deger);
-            Reg.TopluOku();
-        }
-
         [Fact]
         public void Cekmece()
         {
             using (var hat = new Hat("COM11"))
             {
-                Ayarla("CekmecePort", "COM11");
+                Ortam.Ayarla("CekmecePort", "COM11");
                 Assert.True(Lib.Cekmece.Ac());
                 Assert.Equal(new byte[] { 27 }, hat.Oku(1));
             }
             using (var hat = new Hat("COMYZC"))
             {
-                Ayarla("CekmecePort", "YZC");
+                Ortam.Ayarla("CekmecePort", "YZC");
                 string klasor = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/Cekmece"));
                 Assert.True(Lib.Cekmece.Ac(klasor, "1"));
                 Assert.Equal(new byte[] { 27 }, hat.Oku(1));
                 Assert.False(Lib.Cekmece.Ac(klasor, ""));
             }
-            Ayarla("CekmecePort", "LPT1");
+            Ortam.Ayarla("CekmecePort", "LPT1");
             Assert.False(Lib.Cekmece.Ac());
             Assert.False(Lib.Cekmece.Ac("/tmp", "1"));
         }
@@ -89,7 +83,7 @@ namespace Tests
             {
                 // Led reads its port once, when the class is first used, so the setting comes
                 // first and the calls in a method of their own, as in the program.
-                Ayarla("8SatirLedPort", "COM12");
+                Ortam.Ayarla("8SatirLedPort", "COM12");
                 LedKomutlari(hat);
             }
         }
@@ -130,7 +124,7 @@ namespace Tests
         {
             using (var hat = new Hat("COM13"))
             {
-                Ayarla("TeraziPort", "COM13");
+                Ortam.Ayarla("TeraziPort", "COM13");
                 Tartimlar(hat);
             }
         }

@@ -11,12 +11,6 @@ namespace Tests
     {
         public EntegrasyonTests() { Ortam.Hazirla(); }
 
-        private static void Ayarla(string ad, string deger)
-        {
-            Reg.Kaydet(ad, deger);
-            Reg.TopluOku();
-        }
-
         [Fact]
         public async Task WhatsAppMesaji()
         {
@@ -41,9 +35,9 @@ namespace Tests
         [Fact]
         public void PaketSiparisi()
         {
-            Ayarla("MaxijetKullaniciAdi", "magaza");
-            Ayarla("MaxijetSifre", "gizli");
-            Ayarla("MaxijetStoreId", "12");
+            Ortam.Ayarla("MaxijetKullaniciAdi", "magaza");
+            Ortam.Ayarla("MaxijetSifre", "gizli");
+            Ortam.Ayarla("MaxijetStoreId", "12");
             int cari = Ekle.Cari(Ortam.Db.con(), 0, "Selin Ak", 1, "05441112233", "", "Moda Cad. 5", "", "", "", "", "", "");
             var fis = Ortam.Fis(17, 0, cari);
             Ortam.Satir(fis, Ortam.Urun("Lahmacun", 75), 2, 75);
@@ -67,8 +61,8 @@ namespace Tests
         [Fact]
         public void OdemeTerminali()
         {
-            Ayarla("PavoIp", "127.0.0.1:8089");
-            Ayarla("PavoSeriNo", "PAV0000001");
+            Ortam.Ayarla("PavoIp", "127.0.0.1:8089");
+            Ortam.Ayarla("PavoSeriNo", "PAV0000001");
             Assert.Equal("OK", Pavo.Pair());
             Assert.Equal("Fis Id Hatalı", Pavo.Sat(Ortam.Db.con(), 0, "", "", "", ""));
 
@@ -93,7 +87,7 @@ namespace Tests
             Assert.Equal(new[] { 1, 2 }, satis["PaymentInformations"].Select(o => (int)o["Mediator"]));
 
             int once = Ortam.Gelenler("pavo").Count;
-            Ayarla("PavoSeriNo", "BASKA-SERI");
+            Ortam.Ayarla("PavoSeriNo", "BASKA-SERI");
             Assert.StartsWith("Hata : Seri numarası eşleşmedi", Pavo.Pair());
             Assert.Equal("Hata : PAVO ile bağlantı kurulamadı!", Pavo.Sat(Ortam.Db.con(), fis.Id, "", "", "", ""));
             Assert.Equal(once, Ortam.Gelenler("pavo").Count);

@@ -98,6 +98,15 @@ namespace Tests
         }
 
         /// <summary>
+        /// Writes a setting the way the program does and loads the settings again.
+        /// </summary>
+        public static void Ayarla(string ad, string deger)
+        {
+            Reg.Kaydet(ad, deger);
+            Reg.TopluOku();
+        }
+
+        /// <summary>
         /// What arrived at the web stand-in that stubs/Web/kur.sh started, of one kind.
         /// </summary>
         public static JArray Gelenler(string tur)
