@@ -1,5 +1,6 @@
 // Stand-in for DevExpress.XtraEditors: plain Windows Forms controls with the members the tray
 // program's designer sets.
+using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -12,6 +13,27 @@ namespace DevExpress.XtraEditors
     {
         public void BeginInit() { }
         public void EndInit() { }
+
+        // Mono makes a form's window again only when something asks for it after ShowInTaskbar
+        // changes; with this panel filling the form nothing does, and the form is left without
+        // one, so Invoke on it fails. The panel asks for the new window as soon as it can.
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            if (Parent != null) Parent.HandleDestroyed += UstPencereGitti;
+        }
+
+        private static void UstPencereGitti(object sender, EventArgs e)
+        {
+            var ust = (Control)sender;
+            var zamanlayici = new Timer { Interval = 50 };
+            zamanlayici.Tick += (s, a) =>
+            {
+                zamanlayici.Dispose();
+                if (!ust.IsDisposed && !ust.Disposing && !ust.IsHandleCreated) ust.CreateControl();
+            };
+            zamanlayici.Start();
+        }
     }
 
     public class AppearanceOptions
