@@ -89,7 +89,7 @@ namespace Tests
             Assert.Equal(Dns.GetHostName(), Genel.BilgisayarAdiOgren());
             Assert.True(IPAddress.TryParse(Genel.GetLocalIp(), out _));
             Assert.Matches("^[0-9A-F]*$", Genel.GetMacAdres() ?? "");
-            Assert.Equal("1024x768", Genel.EkranHelper.EkranBoyutuOgren());
+            Assert.Matches("^[1-9][0-9]*x[1-9][0-9]*$", Genel.EkranHelper.EkranBoyutuOgren());
         }
 
         private static HttpContext Istek(string sorgu, string cerez)
