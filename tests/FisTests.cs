@@ -85,7 +85,9 @@ namespace Tests
         [Fact]
         public void PaketVeOdemeTipleri()
         {
-            int tip = Ekle.OdemeTipi(Db.con(), 0, "Yemek Kartı", true);
+            // Type 3 is the bonus type, which the lists leave out.
+            int tip;
+            do tip = Ekle.OdemeTipi(Db.con(), 0, "Yemek Kartı", true); while (tip <= 3);
             Assert.Equal("Yemek Kartı", Bilgi.OdemeTipi(Db.con(), tip).Ad);
             Assert.Contains(Liste.OdemeTipi(Db.con(), true), o => o.Id == tip);
             Sil.OdemeTipi(Db.con(), tip);
@@ -98,6 +100,27 @@ namespace Tests
             var p = Liste.Paket(Db.con(), DateTime.Today, DateTime.Today, kurye).Single();
             Assert.Equal(80m, p.KalanTutar);
             Assert.Equal("Paket Satış", p.IslemTipi);
+        }
+
+        [Fact]
+        public void ReceteliSatisVeFatura()
+        {
+            Ayar.RestoranModu = true;
+            int cay = Ortam.Urun("Demli çay", 15);
+            int yaprak = Ortam.Urun("Çay yaprağı");
+            Ekle.Recete(Db.con(), new frUrunRecete { UrunId = cay, MalzemeId = yaprak, Miktar = 0.01m });
+            var fis = Ortam.Fis(16, 1);
+            int satir = Ortam.Satir(fis, cay, 3, 15);
+            Ekle.FisDetay(Db.con(), new frFisDetay { Id = satir, FisId = fis.Id, UrunId = cay, Miktar = 4, Fiyat = 15 }, fis);
+            Ayar.RestoranModu = false;
+
+            var recete = Liste.UrunHareket(Db.con(), yaprak, 1).Single();
+            Assert.Equal(0.04m, recete.Miktar);
+            Assert.Equal("Reçete Satış( Demli çay )", recete.IslemTipi);
+
+            Assert.Equal(1, Ekle.FisDetayKaydet(Db.con(), fis));
+            Assert.Equal(1, Ekle.FaturaUpdate(Db.con(), fis.Id, "A-1001"));
+            Assert.Equal("A-1001", Bilgi.Fis(Db.con(), fis.Id).FaturaNo);
         }
     }
 }
