@@ -23,7 +23,7 @@ namespace Tests
             Ekle.Odeme(Db.con(), new frOdeme { FisId = fis.Id, Tutar = 95, OdemeTipiId = 1 });
             Assert.Equal(1, Ekle.FisKapat(Db.con(), fis));
 
-            var okunan = Bilgi.Fis(Db.con(), fis.Id);
+            var okunan = Bilgi.Fis(Db.con(), fis.Id, true, true);
             Assert.Equal(100m, okunan.Tutar);
             Assert.Equal(105m, okunan.IlaveliTutar);
             Assert.Equal(10m, okunan.IskontoTutar);

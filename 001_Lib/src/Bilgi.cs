@@ -442,7 +442,7 @@ namespace Lib
         /// <param name="con">Veritabanı Bağlantısı</param>
         /// <param name="FisId">Fiş Id</param>
         /// <returns></returns>
-        public static frFis Fis(SqlConnection con, int FisId, bool Detay = true, bool Odemeler = true)
+        public static frFis Fis(SqlConnection con, int FisId, bool Detay = false, bool Odemeler = false)
         {
             try
             {
