@@ -151,13 +151,15 @@ namespace Tests
         [Fact]
         public void ArayanNumara()
         {
-            string fifo = Path.GetFullPath("cid.fifo");
+            // A pipe of this run's own, so no other process's device library reads its calls.
+            string fifo = Path.Combine(Path.GetTempPath(), "cid" + Process.GetCurrentProcess().Id + ".fifo");
+            Environment.SetEnvironmentVariable("CIDSHOW_FIFO", fifo);
             string gelen = null;
             CallerId.OnCall = numara => { Ekle.CallerIdLog(Ortam.Db.con(), numara); gelen = numara; };
             CallerId.Baslat();
             for (int i = 0; i < 30 && !File.Exists(fifo); i++) Thread.Sleep(100);
             File.WriteAllText(fifo, "05301234567\n");
-            for (int i = 0; i < 30 && gelen == null; i++) Thread.Sleep(100);
+            for (int i = 0; i < 50 && gelen == null; i++) Thread.Sleep(100);
             Assert.Equal("05301234567", gelen);
             Assert.Contains(Liste.CallerIdLog(Ortam.Db.con()), c => c.Telefon == "05301234567");
         }

@@ -12,6 +12,7 @@
 #include <string.h>
 #include <sys/stat.h>
 #include <time.h>
+#include <unistd.h>
 
 typedef uint16_t *BSTR;
 typedef void (*Arayan)(BSTR seri, BSTR hat, BSTR numara, BSTR zaman, BSTR diger);
@@ -66,6 +67,8 @@ void SetEvents(Arayan c, Sinyal s)
     basladi = 1;
     const char *yol = getenv("CIDSHOW_FIFO");
     if (yol == NULL) yol = "cid.fifo";
+    struct stat bilgi;
+    if (stat(yol, &bilgi) == 0 && !S_ISFIFO(bilgi.st_mode)) unlink(yol);
     mkfifo(yol, 0600);
     pthread_t t;
     pthread_create(&t, NULL, izle, (void *)yol);
