@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Lib;
 using Servis;
 using Xunit;
@@ -25,7 +24,7 @@ namespace Tests
             return masa;
         }
 
-        private int Satir(frFis fis, int urun, decimal miktar, decimal yazdirilan, List<frFisDetayIlave> ilaveler = null)
+        private int Satir(frFis fis, int urun, decimal miktar, decimal yazdirilan)
         {
             int id = Ekle.FisDetay(new dbHelper().con(), new frFisDetay { FisId = fis.Id, UrunId = urun, Miktar = miktar, Fiyat = 100, YazdirmaServisi = true, KullaniciId = kullanici }, fis);
             Genel.Sorgu(new dbHelper().con(), $"update frFisDetay set YazdirildiMiktar={yazdirilan} where Id={id}");
