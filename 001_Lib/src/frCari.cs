@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace Lib
@@ -16,6 +15,12 @@ namespace Lib
         public decimal Borc { get; set; }
         public decimal Alacak { get; set; }
         public decimal Hesap { get; set; }
+        public string Tel1 { get; set; }
+        public string Yetkili { get; set; }
+        public string VDaire { get; set; }
+        public string VNo { get; set; }
+        public string Il { get; set; }
+        public string Ilce { get; set; }
         public List<frFisDetay> Ekstre { get; set; }
     }
 }

@@ -43,6 +43,9 @@ namespace Lib
         public decimal Borc { get; set; }
         public decimal Alacak { get; set; }
         public decimal Hesap { get; set; }
+        public string Paketci { get; set; }
+        public DateTime SilinmeTarihi { get; set; }
+        public string SilinmeAciklama { get; set; }
         public List<frFisDetay> Detaylar { get; set; }
         public List<frOdeme> Odemeler { get; set; }
     }

@@ -41,6 +41,14 @@ namespace Lib
         public bool Recete { get; set; }
         public string ReceteUrunAd { get; set; }
         public decimal Stok { get; set; }
+        public string FisAciklama { get; set; }
+        public decimal IlaveTutar { get; set; }
+        public int MasaId { get; set; }
+        public decimal YazdirilacakMiktar { get; set; }
+        public bool Aktif { get; set; }
+        public decimal KaydedildiMiktar { get; set; }
+        public string Satici { get; set; }
+        public bool Tartim { get; set; }
         public frUrun Urun { get; set; }
         public List<frFisDetayIlave> Ilaveler { get; set; }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace Lib
 {
@@ -18,5 +17,6 @@ namespace Lib
         public decimal Fiyat { get; set; }
         public string UrunAd { get; set; }
         public string MasaNo { get; set; }
+        public string Bilgi { get; set; }
     }
 }

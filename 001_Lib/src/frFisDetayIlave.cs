@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace Lib
 {
     /// <summary>
@@ -13,5 +10,6 @@ namespace Lib
         public int IlaveId { get; set; }
         public decimal Fiyat { get; set; }
         public string Ad { get; set; }
+        public bool Aktif { get; set; }
     }
 }

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace Lib
 {
     /// <summary>
@@ -11,5 +8,6 @@ namespace Lib
         public int UrunId { get; set; }
         public string Ad { get; set; }
         public decimal Fiyat { get; set; }
+        public bool Aktif { get; set; }
     }
 }

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace Lib
 {
     /// <summary>
@@ -11,5 +8,9 @@ namespace Lib
         public string Ad { get; set; }
         public bool Aktif { get; set; }
         public int Ver { get; set; }
+        public int PrimYuzde { get; set; }
+        public string AcilisEkran { get; set; }
+        public int Tip { get; set; }
+        public string Parola { get; set; }
     }
 }

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace Lib
 {
     /// <summary>
@@ -16,6 +13,8 @@ namespace Lib
         public string GecenZaman { get; set; }
         public string Kullanici { get; set; }
         public string Firma { get; set; }
+        public int KullaniciId { get; set; }
+        public int SalonId { get; set; }
         public frFis MasaFisi { get; set; }
     }
 }

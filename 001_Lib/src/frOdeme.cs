@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace Lib
 {
@@ -15,6 +14,13 @@ namespace Lib
         public int OdemeTipiId { get; set; }
         public int Tip { get; set; }
         public bool Yazarkasa { get; set; }
+        public DateTime Tarih { get; set; }
+        public string OdemeTipi { get; set; }
+        public string Cari { get; set; }
+        public string MasaAdi { get; set; }
+        public string Aciklama { get; set; }
+        public int KullaniciId { get; set; }
+        public bool Aktif { get; set; }
         public frFis Fis { get; set; }
     }
 }

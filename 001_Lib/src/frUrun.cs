@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace Lib
@@ -27,6 +26,12 @@ namespace Lib
         public bool Malzeme { get; set; }
         public string Aciklama { get; set; }
         public decimal Stok { get; set; }
+        public string Kategori { get; set; }
+        public byte[] Resim { get; set; }
+        public decimal AlisToplam { get; set; }
+        public decimal SatisToplam { get; set; }
+        public int ResimId { get; set; }
+        public int CariId { get; set; }
         public List<frIlave> Ilaveler { get; set; }
     }
 }

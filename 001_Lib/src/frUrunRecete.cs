@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace Lib
 {
     /// <summary>
@@ -11,5 +8,7 @@ namespace Lib
         public int UrunId { get; set; }
         public int MalzemeId { get; set; }
         public decimal Miktar { get; set; }
+        public string Malzeme { get; set; }
+        public bool Aktif { get; set; }
     }
 }
