@@ -11,7 +11,7 @@ namespace Tests
         public void BaglantiVeBakim()
         {
             Ortam.Hazirla();
-            var con = new dbHelper().con();
+            var con = Ortam.Db.con();
             Assert.True(Genel.SqlBaglantiKontrol(con));
             Assert.Equal(1, Genel.TabloOnar(con));
             Ayar.RestoranModu = true;
@@ -21,20 +21,22 @@ namespace Tests
 
             string parola = Reg.sqlparola;
             Reg.sqlparola = "yanlis";
-            Assert.False(Genel.SqlBaglantiKontrol(new dbHelper().con()));
+            Assert.False(Genel.SqlBaglantiKontrol(Ortam.Db.con()));
             Reg.sqlparola = parola;
         }
 
         [Fact]
-        public void EkleyipListeler()
+        public void MetinHarfBuyuklugunuAyirmazVeTurkceSiralanir()
         {
-            Ortam.Hazirla();
-            var con = new dbHelper().con();
-            int kat = Ekle.Kategori(con, 0, "İçecek", 0);
-            Assert.True(kat > 0);
-            int urun = Ekle.Urun(con, new frUrun { Ad = "Çay", KategoriId = kat, SatisFiyat = 12.5m, Barkod = "8690000000011", Dokunmatik = true });
-            Assert.True(urun > 0);
-            Assert.Contains(Liste.Urunler(con, kat, true), u => u.Id == urun && u.Ad == "Çay" && u.SatisFiyat == 12.5m);
+            var con = Ortam.Db.con();
+            int cari = Ekle.Cari(con, 0, "Ahmet Yılmaz", 1, "", "", "", "", "", "", "", "", "");
+            Assert.Equal(cari, Liste.CariAra(con, "AHMET YILMAZ").Single().Id);
+            int tip = Ekle.OdemeTipi(con, 0, "İndirim Kartı", true);
+            Assert.Equal(tip, Bilgi.OdemeTipi(con, "indirim kartı").Id);
+            int kat = Ekle.Kategori(con, 0, "Sıcak", 0);
+            foreach (string ad in new[] { "Kahve", "Çay" }) Ekle.Urun(con, new frUrun { Ad = ad, KategoriId = kat });
+            Assert.Equal(new[] { "Çay", "Kahve" }, Liste.Urunler(con, kat, true).Select(u => u.Ad));
+            Assert.Equal(0, Sil.Urun(con, int.MaxValue));
         }
     }
 }

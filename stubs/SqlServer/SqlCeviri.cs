@@ -22,6 +22,9 @@ namespace System.Data.SqlClient
             string Metin(string s) => Ac(s).Trim('\'').Replace("''", "'");
 
             sql = Regex.Replace(sql, "'(?:[^']|'')*'", m => Sakla(m.Value));
+            // N'...' is a plain literal here: PostgreSQL reads N'...' as character, which the
+            // text columns compare with case.
+            sql = Regex.Replace(sql, "\\bN(?=\u0001)", "");
 
             // OPENROWSET(BULK 'file', SINGLE_BLOB) gives the file's bytes.
             sql = Regex.Replace(sql, @"BulkColumn\s+FROM\s+Openrowset\s*\(\s*Bulk\s+(\u0001\d+\u0002)\s*,\s*Single_Blob\s*\)(\s*as\s+\w+)?", m =>

@@ -13,16 +13,16 @@ fi
 VER=$(ls /usr/lib/postgresql | sort -V | tail -1)
 if ! pg_lsclusters -h | grep -q "^$VER main"; then pg_createcluster "$VER" main; fi
 pg_lsclusters -h | grep -q "^$VER main .* online" || pg_ctlcluster "$VER" main start
-as_postgres() { su postgres -s /bin/sh -c "$*"; }
-as_postgres "psql -q -v ON_ERROR_STOP=1 -o /dev/null" <<SQL
+export SQL_DATA SQL_USER SQL_PASS
+# The names and the password go in as psql variables. The database sorts text in Turkish, as
+# SQL Server's usual Turkish collation does.
+su postgres -s /bin/sh -c 'psql -q -v ON_ERROR_STOP=1 -o /dev/null -v data="$SQL_DATA" -v user="$SQL_USER" -v pass="$SQL_PASS"' <<'SQL'
 SET client_min_messages = warning;
-SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname = '$SQL_DATA';
-DROP DATABASE IF EXISTS "$SQL_DATA";
-DO \$\$BEGIN
-  IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = '$SQL_USER') THEN CREATE ROLE "$SQL_USER" LOGIN; END IF;
-END\$\$;
-ALTER ROLE "$SQL_USER" PASSWORD '$SQL_PASS';
-CREATE DATABASE "$SQL_DATA" OWNER "$SQL_USER";
+SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname = :'data';
+DROP DATABASE IF EXISTS :"data";
+SELECT format('CREATE ROLE %I LOGIN', :'user') WHERE NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = :'user') \gexec
+ALTER ROLE :"user" PASSWORD :'pass';
+CREATE DATABASE :"data" OWNER :"user" TEMPLATE template0 ENCODING 'UTF8' LOCALE 'C.UTF-8' LOCALE_PROVIDER icu ICU_LOCALE 'tr-TR';
 SQL
 export PGPASSWORD="$SQL_PASS"
 psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U "$SQL_USER" -d "$SQL_DATA" -f standin.sql -f ../../001_Lib/db/schema.sql >/dev/null
