@@ -17,8 +17,13 @@ namespace Tests
             Global.DataSource = "localhost";
             Global.Firma = null;
             if (Directory.Exists("C:/VelroZoYedek")) Directory.Delete("C:/VelroZoYedek", true);
+            Directory.CreateDirectory("C:/VelroZoYedek");
+            var eskiler = Enumerable.Range(1, 17).Select(g => DateTime.Now.AddDays(-g).ToString("yyyy.MM.dd_HH.mm.ss") + ".zip").OrderBy(a => a).ToList();
+            foreach (string ad in eskiler) File.WriteAllText("C:/VelroZoYedek/" + ad, "");
 
             string zip = AutoYedek.Baslat();
+            // The three oldest are trimmed; the new zip stays.
+            Assert.Equal(eskiler.Skip(3).Append(zip.Substring(zip.LastIndexOf('\\') + 1)), Directory.GetFiles("C:/VelroZoYedek").Select(Path.GetFileName).OrderBy(a => a));
 
             Assert.EndsWith(".zip", zip);
             Assert.False(Directory.Exists(zip.Substring(0, zip.Length - 4)));
@@ -45,12 +50,6 @@ namespace Tests
             Assert.Equal("Yedek alındı", Genel.Yedekle(klasor, Ortam.Db.con()));
             Assert.Single(Directory.GetFiles(klasor, "posdb_*.bak"));
             Assert.Equal("Lütfen farklı bir lokasyon seçip tekrar deneyiniz!", Genel.Yedekle("/yok/klasor", Ortam.Db.con()));
-
-            Directory.CreateDirectory("C:/VelroZoYedek");
-            foreach (var f in Directory.GetFiles("C:/VelroZoYedek")) File.Delete(f);
-            for (int i = 0; i < 18; i++) File.WriteAllText("C:/VelroZoYedek/eski" + i + ".zip", "");
-            Assert.True(AutoYedek.FazlalariSil());
-            Assert.Equal(15, Directory.GetFiles("C:/VelroZoYedek").Length);
         }
     }
 }

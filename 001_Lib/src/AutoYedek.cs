@@ -152,8 +152,8 @@ namespace Lib
         }
 
         /// <summary>
-        /// Keeps at most 15 files in the backup root. Files are deleted in GetFiles order, which is
-        /// not guaranteed to be oldest first.
+        /// Keeps at most 15 files in the backup root, deleting the oldest first: the names carry the
+        /// date (yyyy.MM.dd_HH.mm.ss), so name order is age order.
         /// </summary>
         public static bool FazlalariSil()
         {
@@ -161,25 +161,20 @@ namespace Lib
             {
                 string dizin = @"C:\VelroZoYedek";
                 DirectoryInfo dizin_bilgileri = new DirectoryInfo(dizin);
-                FileInfo[] Dosyalar = dizin_bilgileri.GetFiles();
+                FileInfo[] Dosyalar = dizin_bilgileri.GetFiles().OrderBy(d => d.Name).ToArray();
 
                 int dosya_sayisi = Dosyalar.Length;
 
                 for (int sayac = 0; sayac < Dosyalar.Length; sayac++)
                 {
-                    // The count is refreshed after each step, so deletion stops once 15 files
-                    // remain.
+                    // The count goes down with each delete, so deletion stops once 15 files remain.
                     if (dosya_sayisi > 15)
                     {
                         string isim = Dosyalar[sayac].Name;
                         string filePath = dizin + "\\" + isim;
                         File.Delete(filePath);
+                        dosya_sayisi--;
                     }
-                    // After a delete, the list shifts down, so the next index skips one file.
-                    // Those skipped files are picked up on later runs.
-                    Dosyalar = dizin_bilgileri.GetFiles();
-
-                    dosya_sayisi = Dosyalar.Length;
                 }
                 return true;
             }
