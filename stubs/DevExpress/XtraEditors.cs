@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraEditors
 {
-    public enum ImageLocation { Default, TopCenter, TopLeft, TopRight, MiddleCenter, MiddleLeft, MiddleRight, BottomCenter, BottomLeft, BottomRight }
+    public enum ImageLocation { MiddleRight }
 
     public class PanelControl : Panel, ISupportInitialize
     {
@@ -30,7 +30,7 @@ namespace DevExpress.XtraEditors
             zamanlayici.Tick += (s, a) =>
             {
                 zamanlayici.Dispose();
-                if (!ust.IsDisposed && !ust.Disposing && !ust.IsHandleCreated) ust.CreateControl();
+                if (!ust.IsDisposed && !ust.Disposing && !ust.IsHandleCreated) _ = ust.Handle;
             };
             zamanlayici.Start();
         }
@@ -60,8 +60,7 @@ namespace DevExpress.XtraEditors
 
         public ImageLocation ImageLocation
         {
-            get { return ImageAlign == ContentAlignment.MiddleRight ? ImageLocation.MiddleRight : ImageLocation.Default; }
-            set { ImageAlign = value == ImageLocation.MiddleRight ? ContentAlignment.MiddleRight : ContentAlignment.MiddleCenter; }
+            set { ImageAlign = ContentAlignment.MiddleRight; }
         }
     }
 }

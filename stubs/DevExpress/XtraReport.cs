@@ -16,7 +16,7 @@ namespace DevExpress.XtraReports.UI
         public bool ShowPrintStatusDialog { get; set; }
     }
 
-    public class XtraReport : IDisposable
+    public class XtraReport
     {
         private string[] sablon = new string[0];
 
@@ -48,8 +48,6 @@ namespace DevExpress.XtraReports.UI
             string dosya = string.Concat(printerName.Split(Path.GetInvalidFileNameChars())) + ".txt";
             File.AppendAllText(dosya, yazi.ToString(), new UTF8Encoding(false));
         }
-
-        public void Dispose() { }
 
         private static IEnumerable Kayitlar(object kaynak)
         {

@@ -68,7 +68,6 @@ namespace System.Management
     {
         private readonly List<ManagementObject> nesneler;
         internal ManagementObjectCollection(List<ManagementObject> nesneler) { this.nesneler = nesneler; }
-        public int Count => nesneler.Count;
         public IEnumerator GetEnumerator() => nesneler.GetEnumerator();
     }
 

@@ -12,8 +12,6 @@ namespace System.IO.Ports
 
     public class SerialDataReceivedEventArgs : EventArgs
     {
-        public SerialDataReceivedEventArgs(SerialData eventType) { EventType = eventType; }
-        public SerialData EventType { get; }
     }
 
     public class SerialPort : IDisposable
@@ -67,7 +65,7 @@ namespace System.IO.Ports
                         Monitor.PulseAll(gelen);
                     }
                     // As on .NET, the event comes on a pool thread, so a handler may wait in ReadLine.
-                    ThreadPool.QueueUserWorkItem(_ => DataReceived?.Invoke(this, new SerialDataReceivedEventArgs(SerialData.Chars)));
+                    ThreadPool.QueueUserWorkItem(_ => DataReceived?.Invoke(this, new SerialDataReceivedEventArgs()));
                 }
             }
             catch (Exception) { }

@@ -234,6 +234,10 @@ class Isleyici(BaseHTTPRequestHandler):
 
     # The payment terminal
     def pavo(self, yol):
+        # The reply names a sale line's tax group by a number: the rate in its code (KDV20 -> 20).
+        def vergi_grubu(kod):
+            return int("".join(c for c in (kod or "") if c.isdigit()) or 0)
+
         istek = self.json_govde() or {}
         seri = (istek.get("TransactionHandle") or {}).get("SerialNumber")
         if seri != PAVO_SERI:
@@ -245,7 +249,7 @@ class Isleyici(BaseHTTPRequestHandler):
         n = ekle("pavo", istek)
         kalemler = [{"Id": i + 1, "Name": k.get("Name"), "ItemQuantity": k.get("ItemQuantity"),
                      "UnitPriceAmount": k.get("UnitPriceAmount"), "TotalPriceAmount": k.get("TotalPriceAmount"),
-                     "TaxGroupId": k.get("TaxGroupCode")} for i, k in enumerate(satis.get("AddedSaleItems") or [])]
+                     "TaxGroupId": vergi_grubu(k.get("TaxGroupCode"))} for i, k in enumerate(satis.get("AddedSaleItems") or [])]
         odemeler = [{"Id": i + 1, "PaymentMediatorId": o.get("Mediator"), "PaymentAmount": o.get("Amount"),
                      "CurrencyCode": o.get("CurrencyCode")} for i, o in enumerate(satis.get("PaymentInformations") or [])]
         etki = satis.get("PriceEffect")
