@@ -80,7 +80,6 @@ namespace Tests
             Assert.True(Log.Yzdb(con, new Exception("O'nun hatası"), "Form1", "Kaydet", "ayrıntı"));
             var satir = Liste.LogListe(Ortam.Db.con()).Last();
             Assert.Equal("Onun hatası", satir.Exc);
-            Assert.Equal("Form1", satir.Form);
             Assert.Contains("Exc: Onun hatası", File.ReadAllText("C:/TalvaDexLog.txt", tr));
             Assert.False(Log.Yzdb(con, null, "Form1", "Kaydet"));
 

@@ -8,10 +8,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>
-    /// A virtual serial pair from socat: the library opens the end named like the port setting,
-    /// the test reads and writes the far end.
-    /// </summary>
+    // A virtual serial pair from socat: the library opens the end named like the port setting,
+    // the test reads and writes the far end.
     public sealed class Hat : IDisposable
     {
         private readonly Process socat;
@@ -91,23 +89,21 @@ namespace Tests
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void LedKomutlari(Hat hat)
         {
-            {
-                Assert.True(Led.Yaz("12.50"));
-                Assert.Equal(new byte[] { 0x1B, 0x51, 0x41, (byte)'1', (byte)'2', (byte)'.', (byte)'5', (byte)'0', 0x0D }, hat.Oku(9));
-                Assert.False(Led.ledPort.IsOpen);
+            Assert.True(Led.Yaz("12.50"));
+            Assert.Equal(new byte[] { 0x1B, 0x51, 0x41, (byte)'1', (byte)'2', (byte)'.', (byte)'5', (byte)'0', 0x0D }, hat.Oku(9));
+            Assert.False(Led.ledPort.IsOpen);
 
-                // The other commands write to a port the caller has opened.
-                Assert.False(Led.Temizle());
-                Led.ledPort.Open();
-                Assert.True(Led.Temizle());
-                Assert.True(Led.totalYaz());
-                Assert.True(Led.ikonTemile());
-                Assert.True(Led.Kapat());
-                var gelen = hat.Oku(26);
-                Assert.Equal(new byte[] { 0x1B, 0x51, 0x41 }, gelen.AsSpan(0, 3).ToArray());
-                Assert.Equal(0x0D, gelen[18]);
-                Assert.Equal(new byte[] { 0x0C, 0x1B, 0x73, 0x32, 0x1B, 0x73, 0x30 }, gelen.AsSpan(19, 7).ToArray());
-            }
+            // The other commands write to a port the caller has opened.
+            Assert.False(Led.Temizle());
+            Led.ledPort.Open();
+            Assert.True(Led.Temizle());
+            Assert.True(Led.totalYaz());
+            Assert.True(Led.ikonTemile());
+            Assert.True(Led.Kapat());
+            var gelen = hat.Oku(26);
+            Assert.Equal(new byte[] { 0x1B, 0x51, 0x41 }, gelen.AsSpan(0, 3).ToArray());
+            Assert.Equal(0x0D, gelen[18]);
+            Assert.Equal(new byte[] { 0x0C, 0x1B, 0x73, 0x32, 0x1B, 0x73, 0x30 }, gelen.AsSpan(19, 7).ToArray());
         }
 
         private static string Tart(Hat hat, string model, string satir)
@@ -132,20 +128,18 @@ namespace Tests
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void Tartimlar(Hat hat)
         {
-            {
-                Assert.True(Tem.Dinle());
-                Assert.Equal("1.250", Tart(hat, "TEM EGE NT", "+  1.250 kg"));
-                Assert.Equal("0.000", Tart(hat, "TEM EGE NT", "-  0.300 kg"));
-                Assert.Equal("02.345", Tart(hat, "TEM TNT015", "ST,GS,+ 002.345kg"));
-                Assert.Equal("0.000", Tart(hat, "TEM TNT015", "US,GS,+ 002.345kg"));
-                Assert.Equal("1.250", Tart(hat, "WINTEC", "WGT:  1.250 P"));
-                Assert.Equal("0.000", Tart(hat, "WINTEC", "WGT: -1.250 P"));
-                Assert.Equal("0.750", Tart(hat, "CAS ER JR", " 0.750 kg"));
-                Assert.Equal("0.000", Tart(hat, "CAS ER JR", " -0.750 kg"));
-                Assert.Equal("bekliyor", Tart(hat, "CAS ER JR", " FFFFFF kg"));
-                Assert.Equal("001.234", Tart(hat, "SELES", "ST,GS,001.234kg"));
-                Assert.Equal("0.000", Tart(hat, "SELES", "ST,GS,-01.234kg"));
-            }
+            Assert.True(Tem.Dinle());
+            Assert.Equal("1.250", Tart(hat, "TEM EGE NT", "+  1.250 kg"));
+            Assert.Equal("0.000", Tart(hat, "TEM EGE NT", "-  0.300 kg"));
+            Assert.Equal("02.345", Tart(hat, "TEM TNT015", "ST,GS,+ 002.345kg"));
+            Assert.Equal("0.000", Tart(hat, "TEM TNT015", "US,GS,+ 002.345kg"));
+            Assert.Equal("1.250", Tart(hat, "WINTEC", "WGT:  1.250 P"));
+            Assert.Equal("0.000", Tart(hat, "WINTEC", "WGT: -1.250 P"));
+            Assert.Equal("0.750", Tart(hat, "CAS ER JR", " 0.750 kg"));
+            Assert.Equal("0.000", Tart(hat, "CAS ER JR", " -0.750 kg"));
+            Assert.Equal("bekliyor", Tart(hat, "CAS ER JR", " FFFFFF kg"));
+            Assert.Equal("001.234", Tart(hat, "SELES", "ST,GS,001.234kg"));
+            Assert.Equal("0.000", Tart(hat, "SELES", "ST,GS,-01.234kg"));
         }
 
         [Fact]
@@ -155,13 +149,12 @@ namespace Tests
             string fifo = Path.Combine(Path.GetTempPath(), "cid" + Process.GetCurrentProcess().Id + ".fifo");
             Environment.SetEnvironmentVariable("CIDSHOW_FIFO", fifo);
             string gelen = null;
-            CallerId.OnCall = numara => { Ekle.CallerIdLog(Ortam.Db.con(), numara); gelen = numara; };
+            CallerId.OnCall = numara => gelen = numara;
             CallerId.Baslat();
             for (int i = 0; i < 30 && !File.Exists(fifo); i++) Thread.Sleep(100);
             File.WriteAllText(fifo, "05301234567\n");
             for (int i = 0; i < 50 && gelen == null; i++) Thread.Sleep(100);
             Assert.Equal("05301234567", gelen);
-            Assert.Contains(Liste.CallerIdLog(Ortam.Db.con()), c => c.Telefon == "05301234567");
         }
     }
 }

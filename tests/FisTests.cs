@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Dapper;
 using Lib;
 using Xunit;
 
@@ -46,8 +47,12 @@ namespace Tests
             int urun = Ortam.Urun("Simit", 10);
             var fis = Ortam.Fis(1, 1);
             int satir = Ortam.Satir(fis, urun, 3, 10);
-            int odeme = Ekle.Odeme(Db.con(), new frOdeme { FisId = fis.Id, FisDetayId = satir, Tutar = 30, OdemeTipiId = 2 });
-            Genel.Sorgu(Db.con(), $"update frFisDetay set Odendi=1 where Id={satir}");
+            int cari = Ekle.Cari(Db.con(), 0, "Ödeyen", 1, "", "", "", "", "", "", "", "", "");
+            int tip = Ekle.OdemeTipi(Db.con(), 0, "Havale", true);
+            int odeme = Ekle.Odeme(Db.con(), new frOdeme { FisId = fis.Id, FisDetayId = satir, Tutar = 30, OdemeTipiId = tip, CariId = cari });
+            Db.con().Execute("update frFisDetay set Odendi=1 where Id=@Id", new { Id = satir });
+            var okunan = Liste.Odeme(Db.con(), fis.Id, 0, true, false, DateTime.Today, DateTime.Today, 0, false, 0).Single();
+            Assert.Equal(("Havale", "Ödeyen"), (okunan.OdemeTipi, okunan.Cari));
 
             Sil.OdemePasif(Db.con(), odeme);
             Assert.Empty(Liste.Odeme(Db.con(), fis.Id, 0, true, false, DateTime.Today, DateTime.Today, 0, false, 0));
@@ -56,7 +61,8 @@ namespace Tests
 
             Assert.Equal(-3m, Bilgi.UrunStoklu(Db.con(), urun).Stok);
             Sil.FisPasif(Db.con(), fis.Id);
-            Assert.Contains(Liste.SilinenFis(Db.con(), DateTime.Today, Tarih.GunSonu(DateTime.Today), 0), f => f.Id == fis.Id);
+            var silinen = Liste.SilinenFis(Db.con(), DateTime.Today, Tarih.GunSonu(DateTime.Today), 0).Single(f => f.Id == fis.Id);
+            Assert.True(silinen.SilinmeTarihi.Date == DateTime.Today && silinen.SilinmeAciklama.Contains("_Kullanici : "));
             Assert.Contains(Liste.SunucuFis(Db.con(), DateTime.Today), f => f.Id == fis.Id);
             // The deleted line's quantity goes back into stock.
             Assert.Equal(0m, Bilgi.UrunStoklu(Db.con(), urun).Stok);

@@ -20,6 +20,7 @@ namespace Tests
             Assert.Null(Bilgi.Kullanici(Db.con(), "4321"));
             Login.Kullanicim = Bilgi.Kullanici(Db.con(), "4322");
             Assert.Equal(k, Login.Kullanicim.Id);
+            Assert.Equal((2, "Masa"), (Login.Kullanicim.Tip, Login.Kullanicim.AcilisEkran));
             Assert.Equal("Garson Can", Bilgi.Kullanici(Db.con(), k).Ad);
             Assert.Contains(Liste.Kullanici(Db.con()), u => u.Id == k);
 

@@ -48,8 +48,9 @@ namespace Tests
         public void CariVeEkstre()
         {
             int cari = Ekle.Cari(Db.con(), 0, "Veli Kaya", 1, "05321112233", "", "Kadıköy", "", "", "", "", "", "");
-            Assert.Equal(cari, Ekle.Cari(Db.con(), cari, "Veli Kaya", 1, "05321112233", "02160000000", "Moda", "", "", "", "", "", "Back"));
-            Assert.Equal("Moda", Bilgi.Cari(Db.con(), cari).Adres);
+            Assert.Equal(cari, Ekle.Cari(Db.con(), cari, "Veli Kaya", 1, "05321112233", "02160000000", "Moda", "Ali Kaya", "Kadıköy VD", "1234567890", "İstanbul", "Kadıköy", "Back"));
+            var c = Bilgi.Cari(Db.con(), cari);
+            Assert.Equal(("Moda", "02160000000", "Ali Kaya", "Kadıköy VD", "1234567890", "İstanbul", "Kadıköy"), (c.Adres, c.Tel1, c.Yetkili, c.VDaire, c.VNo, c.Il, c.Ilce));
             Assert.Equal(cari, Bilgi.CariTel(Db.con(), "05321112233").Id);
             Assert.Equal(cari, Liste.CariAra(Db.con(), "Veli Kaya").Single().Id);
 

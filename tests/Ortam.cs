@@ -9,10 +9,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>
-    /// Writes the SQL settings the way the program does and points Reg's cached copies at them,
-    /// for the database that stubs/SqlServer/setup.sh made.
-    /// </summary>
+    // Writes the SQL settings the way the program does and points Reg's cached copies at them,
+    // for the database that stubs/SqlServer/setup.sh made.
     public static class Ortam
     {
         static Ortam()
@@ -38,25 +36,19 @@ namespace Tests
 
         public static void Hazirla() { }
 
-        /// <summary>
-        /// The connection maker the library's callers use.
-        /// </summary>
+        // The connection maker the library's callers use.
         public static readonly dbHelper Db = new dbHelper();
 
         private static int kategori, sira;
 
-        /// <summary>
-        /// Adds a product in a shared category through Ekle.Urun.
-        /// </summary>
-        public static int Urun(string ad, decimal fiyat = 0, int yazici = 0)
+        // Adds a product in a shared category through Ekle.Urun.
+        public static int Urun(string ad, decimal fiyat = 0, int yazici = 0, decimal alis = 0)
         {
             if (kategori == 0) kategori = Ekle.Kategori(Db.con(), 0, "Genel", 0);
-            return Ekle.Urun(Db.con(), new frUrun { Ad = ad, KategoriId = kategori, SatisFiyat = fiyat, YaziciId = yazici });
+            return Ekle.Urun(Db.con(), new frUrun { Ad = ad, KategoriId = kategori, SatisFiyat = fiyat, YaziciId = yazici, AlisFiyat = alis });
         }
 
-        /// <summary>
-        /// Adds a receipt through Ekle.Fis and gives it back with its new id.
-        /// </summary>
+        // Adds a receipt through Ekle.Fis and gives it back with its new id.
         public static frFis Fis(int tip, int depo = 0, int cari = 0, int hedef = 0)
         {
             // Each receipt is a second later than the one before, so lists ordered by date keep the
@@ -66,18 +58,14 @@ namespace Tests
             return f;
         }
 
-        /// <summary>
-        /// Adds a line through Ekle.FisDetay, which keeps the stock as the program does.
-        /// </summary>
+        // Adds a line through Ekle.FisDetay, which keeps the stock as the program does.
         public static int Satir(frFis fis, int urun, decimal miktar, decimal fiyat)
         {
             return Ekle.FisDetay(Db.con(), new frFisDetay { FisId = fis.Id, UrunId = urun, CariId = fis.CariId, Miktar = miktar, Fiyat = fiyat, KullaniciId = 1 }, fis);
         }
 
-        /// <summary>
-        /// The report layouts at the path the tray program loads them from; with MONO_IOMAP=all,
-        /// C:\PelbeDor\Masa is the folder C:/PelbeDor/Masa under the working folder.
-        /// </summary>
+        // The report layouts at the path the tray program loads them from; with MONO_IOMAP=all,
+        // C:\PelbeDor\Masa is the folder C:/PelbeDor/Masa under the working folder.
         public static void Yerlesim()
         {
             Directory.CreateDirectory("C:/PelbeDor/Masa");
@@ -85,9 +73,7 @@ namespace Tests
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Masa", ad), "C:/PelbeDor/Masa/" + ad, true);
         }
 
-        /// <summary>
-        /// What the DevExpress stand-in printed to the named printer, emptied for the next read.
-        /// </summary>
+        // What the DevExpress stand-in printed to the named printer, emptied for the next read.
         public static string Yazilan(string yazici)
         {
             string dosya = yazici + ".txt";
@@ -97,26 +83,20 @@ namespace Tests
             return metin;
         }
 
-        /// <summary>
-        /// Writes a setting the way the program does and loads the settings again.
-        /// </summary>
+        // Writes a setting the way the program does and loads the settings again.
         public static void Ayarla(string ad, string deger)
         {
             Reg.Kaydet(ad, deger);
             Reg.TopluOku();
         }
 
-        /// <summary>
-        /// What arrived at the web stand-in that stubs/Web/kur.sh started, of one kind.
-        /// </summary>
+        // What arrived at the web stand-in that stubs/Web/kur.sh started, of one kind.
         public static JArray Gelenler(string tur)
         {
             return JArray.Parse(new WebClient().DownloadString("https://api.velrozo.example/_standin/" + tur));
         }
 
-        /// <summary>
-        /// Adds a record of one kind to the web stand-in's store.
-        /// </summary>
+        // Adds a record of one kind to the web stand-in's store.
         public static void Kaydet(string tur, object kayit)
         {
             var w = new WebClient();

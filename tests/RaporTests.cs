@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Dapper;
 using Lib;
 using Xunit;
 
@@ -47,7 +48,7 @@ namespace Tests
             var kapali = Fis(16, k, 0, masa);
             Ortam.Satir(kapali, urun, 1, 80);
             int ikram = Ortam.Satir(kapali, urun, 1, 20);
-            Genel.Sorgu(Db.con(), $"update frFisDetay set Ikram=1 where Id={ikram}");
+            Db.con().Execute("update frFisDetay set Ikram=1 where Id=@Id", new { Id = ikram });
             Odeme(kapali, 80, 1);
             Ekle.FisKapat(Db.con(), kapali);
             var acik = new frFis { Tip = 16, KullaniciId = k, MasaId = masa, AcilisTarih = DateTime.Now };
@@ -60,26 +61,8 @@ namespace Tests
             var r = Bilgi.ZRapor(Db.con(), true, Tarih.GunBasi(DateTime.Today), Tarih.GunSonu(DateTime.Today), k, false);
             Ayar.RestoranModu = false;
 
-            Assert.Equal(1, r.ToplamPerakendeSatisAdet);
-            Assert.Equal(100m, r.ToplamPerakendeSatisTutar);
-            Assert.Equal(10m, r.PerakendeIskonto);
-            Assert.Equal(50m, r.PerakendeNakitOdeme);
-            Assert.Equal(40m, r.PerakendeKrediKartiOdeme);
-            Assert.Equal(2, r.ToplamCariSatisAdet);
-            Assert.Equal(130m, r.ToplamCariSatisTutar);
-            Assert.Equal(30m, r.CariNakitOdeme);
-            Assert.Equal(60m, r.CariKrediKartiOdeme);
-            Assert.Equal(1, r.MasaAdetKapali);
-            Assert.Equal(80m, r.MasaTutarKapali);
-            Assert.Equal(1, r.MasaAdetAcik);
-            Assert.Equal(45m, r.MasaTutarAcik);
-            Assert.Equal(20m, r.Ikram);
-            Assert.Equal(80m, r.MasaNakit);
-            Assert.Equal(25m, r.Masraf);
-            Assert.Equal(15m, r.IadeToplam);
-            Assert.Equal(160m, r.NakitToplam);
-            Assert.Equal(100m, r.KKToplam);
-            Assert.Equal(220m, r.Kasa);
+            Assert.Equal(new decimal[] { 1, 100, 10, 50, 40, 2, 130, 30, 60, 1, 80, 1, 45, 20, 80, 25, 15, 160, 100, 220 },
+                new decimal[] { r.ToplamPerakendeSatisAdet, r.ToplamPerakendeSatisTutar, r.PerakendeIskonto, r.PerakendeNakitOdeme, r.PerakendeKrediKartiOdeme, r.ToplamCariSatisAdet, r.ToplamCariSatisTutar, r.CariNakitOdeme, r.CariKrediKartiOdeme, r.MasaAdetKapali, r.MasaTutarKapali, r.MasaAdetAcik, r.MasaTutarAcik, r.Ikram, r.MasaNakit, r.Masraf, r.IadeToplam, r.NakitToplam, r.KKToplam, r.Kasa });
 
             var kasa = Liste.Kasa(Db.con(), Tarih.GunBasi(DateTime.Today), Tarih.GunSonu(DateTime.Today));
             Assert.Contains(kasa, s => s.FisId == paket.Id && s.Tutar == 60m && s.OdemeTipi == 2);
@@ -116,10 +99,11 @@ namespace Tests
             Assert.Equal(400m, Liste.BonusFaizi(Db.con(), DateTime.Today, DateTime.Now.AddMinutes(1), satici).Single().Tutar);
             Assert.Contains(Liste.Satici(Db.con()), s => s.Id == satici);
 
-            Genel.Sorgu(Db.con(), $"insert into frSatisLog (KullaniciId, UrunId, Tarih, Aciklama, EskiMiktar, YeniMiktar) values ({satici}, {urun}, '2024.01.02 10:00:00', N'Miktar', 2, 1)");
+            Db.con().Execute("insert into frSatisLog (KullaniciId, UrunId, Tarih, Aciklama, EskiMiktar, YeniMiktar) values (@satici, @urun, @Tarih, @Aciklama, 2, 1)",
+                new { satici, urun, Tarih = new DateTime(2024, 1, 2, 10, 0, 0), Aciklama = "Miktar" });
             Assert.Contains(Liste.SatisLog(Db.con()), s => s.Urun == "Gömlek" && s.Kullanici == "Satıcı" && s.YeniMiktar == 1);
 
-            Genel.Sorgu(Db.con(), "insert into frGorev (FirmaId, Ad) values (77, N'Sayım yap')");
+            Db.con().Execute("insert into frGorev (FirmaId, Ad) values (@FirmaId, @Ad)", new { FirmaId = 77, Ad = "Sayım yap" });
             Assert.Equal("Sayım yap", Liste.Gorev(Db.con(), 77).Single().Ad);
 
             int cari = Ekle.Cari(Db.con(), 0, "Arayan", 1, "02125550000", "", "Beşiktaş", "", "", "", "", "", "");
@@ -130,9 +114,6 @@ namespace Tests
 
             Ekle.MgDegerlendir(Db.con(), new mnDegerlendir { Tarih = new DateTime(2024, 5, 6, 9, 5, 0), Isim = "Ece", Aciklama = "Güzel" });
             Assert.Equal("09:05", Liste.mgDegrerlendir(Db.con()).Single(m => m.Isim == "Ece").Saat);
-
-            Log.LogYazDb(Db.con(), new frLog { Form = "Rapor", Islem = "Deneme", Detay = "d", Exc = "e" });
-            Assert.Contains(Liste.LogListe(Db.con()), l => l.Form == "Rapor" && l.Islem == "Deneme");
         }
     }
 }

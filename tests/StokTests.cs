@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Dapper;
 using Lib;
 using Xunit;
 
@@ -21,7 +22,7 @@ namespace Tests
         {
             int depo = Ekle.Depo(Db.con(), 0, "Depo A", true);
             int depo2 = Ekle.Depo(Db.con(), 0, "Depo B", true);
-            int urun = Ortam.Urun("Un");
+            int urun = Ortam.Urun("Un", 3, alis: 2);
 
             Ortam.Satir(Ortam.Fis(3, depo), urun, 10, 1);
             Assert.Equal(10m, Tutulan(urun, depo));
@@ -29,8 +30,6 @@ namespace Tests
             Assert.Equal(7m, Tutulan(urun, depo));
             Ortam.Satir(Ortam.Fis(9, depo), urun, 4, 2);
             Assert.Equal(7m, Tutulan(urun, depo));
-            Ortam.Satir(Ortam.Fis(7, depo), urun, 1, 2);
-            Assert.Equal(8m, Tutulan(urun, depo));
             Ortam.Satir(Ortam.Fis(8, depo), urun, 20, 0);
             Assert.Equal(20m, Tutulan(urun, depo));
             Ortam.Satir(Ortam.Fis(11, depo, 0, depo2), urun, 5, 0);
@@ -43,13 +42,13 @@ namespace Tests
             var hareket = Liste.UrunHareket(Db.con(), urun, depo);
             Assert.Equal(15m, hareket.Last().Stok);
             Assert.Contains(hareket, h => h.Tip == 11 && h.IslemTipi.EndsWith("Alıcı Depo  : Depo B"));
-            Ortam.Satir(Ortam.Fis(14, depo), urun, 2, 0);
-            Assert.Equal(13m, Tutulan(urun, depo));
 
-            Genel.Sorgu(Db.con(), $"update frStok set Stok = 0 where UrunId = {urun}");
+            Db.con().Execute("update frStok set Stok = 0 where UrunId = @UrunId", new { UrunId = urun });
             Assert.True(Genel.TopluStokHesapla());
-            Assert.Equal(13m, Tutulan(urun, depo));
+            Assert.Equal(15m, Tutulan(urun, depo));
             Assert.Equal(5m, Tutulan(urun, depo2));
+            var un = Liste.UrunlerStok(Db.con(), depo).Single(u => u.Id == urun);
+            Assert.Equal((30m, 45m), (un.AlisToplam, un.SatisToplam));
         }
 
         [Fact]

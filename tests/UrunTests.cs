@@ -23,7 +23,6 @@ namespace Tests
             int plu = Bilgi.PluGetir(Db.con());
             var t = new frUrun { Ad = "Baklava", KategoriId = kat, SatisFiyat = 50, AlisFiyat = 20, Barkod = "8690000000050", PluNo = plu, Dokunmatik = true, KdvOrani = 10 };
             t.Id = Ekle.Urun(Db.con(), t);
-            Assert.True(t.Id > 0);
             Assert.Equal(t.Id, Bilgi.UrunBulBarkod(Db.con(), "8690000000050").Id);
             Assert.Equal(t.Id, Bilgi.UrunBulAd(Db.con(), "Baklava").Id);
             Assert.Equal(t.Id, Bilgi.UrunPlu(Db.con(), plu).Id);

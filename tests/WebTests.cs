@@ -32,9 +32,7 @@ namespace Tests
             int yeni = Ekle.LisansOlustur(Ortam.Db.con(), "ANH-LOKAL");
             Assert.Equal(yeni, SunucuEkle.FirmaUpdate(Ortam.Db.con(), yeni, "Lezzet", "admin", "123", "3", true, "0212", true, false, false));
             var satir = Ortam.Db.con().Query("select firmaadi, aktarimgun, anahtar from frFirma where Id = @yeni", new { yeni }).Single();
-            Assert.Equal("Lezzet", (string)satir.firmaadi);
-            Assert.Equal(3, (int)satir.aktarimgun);
-            Assert.Equal("ANH-LOKAL", (string)satir.anahtar);
+            Assert.Equal(("Lezzet", 3, "ANH-LOKAL"), ((string)satir.firmaadi, (int)satir.aktarimgun, (string)satir.anahtar));
 
             // The licence server refuses every request.
             Assert.Equal(0, Ekle.Lisans("a", "b", "c", "d", "e", "f", "g", "h", "i", "j", "k", "l"));
