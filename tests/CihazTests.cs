@@ -93,13 +93,11 @@ namespace Tests
             Assert.Equal(new byte[] { 0x1B, 0x51, 0x41, (byte)'1', (byte)'2', (byte)'.', (byte)'5', (byte)'0', 0x0D }, hat.Oku(9));
             Assert.False(Led.ledPort.IsOpen);
 
-            // The other commands write to a port the caller has opened.
-            Assert.False(Led.Temizle());
-            Led.ledPort.Open();
+            // The other commands open the closed port as Yaz does.
             Assert.True(Led.Temizle());
             Assert.True(Led.totalYaz());
             Assert.True(Led.ikonTemile());
-            Assert.True(Led.Kapat());
+            Assert.False(Led.ledPort.IsOpen);
             var gelen = hat.Oku(26);
             Assert.Equal(new byte[] { 0x1B, 0x51, 0x41 }, gelen.AsSpan(0, 3).ToArray());
             Assert.Equal(0x0D, gelen[18]);
@@ -118,16 +116,17 @@ namespace Tests
         [Fact]
         public void TeraziModelleri()
         {
-            using (var hat = new Hat("COM13"))
-            {
-                Ortam.Ayarla("TeraziPort", "COM13");
-                Tartimlar(hat);
-            }
+            Ortam.Ayarla("TeraziPort", "COM13");
+            Tartimlar();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void Tartimlar(Hat hat)
+        private static void Tartimlar()
         {
+            // No device on the port yet: nothing listens.
+            File.Delete("COM13");
+            Assert.False(Tem.Dinle());
+            using var hat = new Hat("COM13");
             Assert.True(Tem.Dinle());
             Assert.Equal("1.250", Tart(hat, "TEM EGE NT", "+  1.250 kg"));
             Assert.Equal("0.000", Tart(hat, "TEM EGE NT", "-  0.300 kg"));

@@ -66,7 +66,7 @@ namespace Tests
             Assert.Equal("Fis Id Hatalı", Pavo.Sat(Ortam.Db.con(), 0, "", "", "", ""));
 
             var fis = Ortam.Fis(1, 1);
-            int yemek = Ekle.Urun(Ortam.Db.con(), new frUrun { Ad = "Mantı", KategoriId = Bilgi.Urun(Ortam.Db.con(), Ortam.Urun("x")).KategoriId, KdvOrani = 10 });
+            int yemek = Ekle.Urun(Ortam.Db.con(), new frUrun { Ad = "Kayseri \"Ev\" Mantısı", KategoriId = Bilgi.Urun(Ortam.Db.con(), Ortam.Urun("x")).KategoriId, KdvOrani = 10 });
             int icecek = Ekle.Urun(Ortam.Db.con(), new frUrun { Ad = "Gazoz", KategoriId = Bilgi.Urun(Ortam.Db.con(), yemek).KategoriId, KdvOrani = 20 });
             Ortam.Satir(fis, yemek, 2, 40);
             Ortam.Satir(fis, icecek, 1, 30);
@@ -74,11 +74,14 @@ namespace Tests
             Ekle.Odeme(Ortam.Db.con(), new frOdeme { FisId = fis.Id, Tutar = 50, OdemeTipiId = 1 });
             Ekle.Odeme(Ortam.Db.con(), new frOdeme { FisId = fis.Id, Tutar = 50, OdemeTipiId = 2 });
 
-            string cevap = Pavo.Sat(Ortam.Db.con(), fis.Id, "", "", "", "");
+            // The terminal answers once the card is read, here after 6 seconds.
+            Ortam.Kaydet("ariza", new { Yol = "/CompleteSale", Bekle = 6 });
+            string cevap = Pavo.Sat(Ortam.Db.con(), fis.Id, "", "Kafe \"Köşe\" O'Neil", "", "");
             Assert.Contains("InvoiceNo", cevap);
             var satis = Ortam.Gelenler("pavo").Last["Sale"];
+            Assert.Equal("Kafe \"Köşe\" O'Neil", (string)satis["CustomerParty"]["FirstName"]);
             Assert.Equal((110m, 100m, 10m), ((decimal)satis["GrossPrice"], (decimal)satis["TotalPrice"], (decimal)satis["PriceEffect"]["Amount"]));
-            Assert.Equal(new[] { "Gazoz KDV20", "Mantı KDV10" }, satis["AddedSaleItems"].Select(k => k["Name"] + " " + k["TaxGroupCode"]).OrderBy(a => a));
+            Assert.Equal(new[] { "Gazoz KDV20", "Kayseri \"Ev\" Mantısı KDV10" }, satis["AddedSaleItems"].Select(k => k["Name"] + " " + k["TaxGroupCode"]).OrderBy(a => a));
             Assert.Equal(new[] { 1, 2 }, satis["PaymentInformations"].Select(o => (int)o["Mediator"]));
 
             int once = Ortam.Gelenler("pavo").Count;

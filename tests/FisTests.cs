@@ -56,7 +56,7 @@ namespace Tests
 
             Sil.OdemePasif(Db.con(), odeme);
             Assert.Empty(Liste.Odeme(Db.con(), fis.Id, 0, true, false, DateTime.Today, DateTime.Today, 0, false, 0));
-            Sil.Odeme(Db.con(), odeme);
+            Assert.Equal(1, Sil.Odeme(Db.con(), odeme));
             Assert.False(Bilgi.FisDetay(Db.con(), satir).Odendi);
 
             Assert.Equal(-3m, Bilgi.UrunStoklu(Db.con(), urun).Stok);
@@ -67,7 +67,7 @@ namespace Tests
             // The deleted line's quantity goes back into stock.
             Assert.Equal(0m, Bilgi.UrunStoklu(Db.con(), urun).Stok);
 
-            Sil.Fis(Db.con(), fis.Id);
+            Assert.Equal(1, Sil.Fis(Db.con(), fis.Id));
             Assert.Null(Bilgi.Fis(Db.con(), fis.Id));
             Assert.Empty(Liste.FisDetay(Db.con(), fis.Id, 0, 0, false, false, DateTime.Today, DateTime.Today));
         }

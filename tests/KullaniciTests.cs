@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using Dapper;
 using Lib;
 using Xunit;
 
@@ -37,12 +38,20 @@ namespace Tests
             Ekle.Yetki(Db.con(), z);
             Assert.True(Yetki.YetkiCek(Db.con(), k));
             Assert.False(Yetki.ZRaporu);
+
+            // Rows that went missing come back with their own defaults.
+            Db.con().Execute("delete from frYetki where KullaniciId = @k and Ad in ('Satış Fişleri Giriş', 'Satış Ekranı Miktar Düşür')", new { k });
+            Yetki.Toparla(Db.con(), k);
+            Assert.True(Yetki.YetkiCek(Db.con(), k));
+            Assert.True(Yetki.SatisFisleri);
+            Assert.False(Yetki.SatisEkraniMiktarDusur);
         }
 
         [Fact]
         public void Yazicilar()
         {
-            int y = Ekle.Yazici(Db.con(), 0, "Bar", true, "");
+            int y = Ekle.Yazici(Db.con(), 0, "Bar", true, "Bar Yolu");
+            Assert.Equal("Bar Yolu", Db.con().Query<string>("select Yol from frYazici where Id = @y", new { y }).Single());
             Reg.KaydetYazici(y.ToString(), "BarYazicisi");
             Assert.Equal("BarYazicisi", Liste.Yazici(Db.con()).Single(x => x.Id == y).Yol);
             Assert.Equal(y, Bilgi.Yazici(Db.con(), "Bar").Id);

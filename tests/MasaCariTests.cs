@@ -64,12 +64,15 @@ namespace Tests
             Assert.Equal(new[] { -100m, 40m }, ekstre.Select(e => e.SafDeger));
             var bakiye = Liste.Cari(Db.con(), cari).Single();
             Assert.Equal(60m, bakiye.Hesap);
+            Ayar.CariBakiyeleriGosterme = true;
+            Assert.Equal(cari, Liste.Cari(Db.con(), cari).Single().Id);
+            Ayar.CariBakiyeleriGosterme = false;
 
             Ekle.CariPasif(Db.con(), cari);
             Assert.Empty(Liste.Cari(Db.con(), cari));
             Ekle.CariAktif(Db.con(), "Veli Kaya");
             Assert.Single(Liste.Cari(Db.con(), cari));
-            Sil.Cari(Db.con(), cari);
+            Assert.Equal(1, Sil.Cari(Db.con(), cari));
             Assert.Null(Bilgi.Cari(Db.con(), cari));
         }
     }

@@ -59,7 +59,10 @@ namespace Tests
             Odeme(paket, 60, 2);
 
             var r = Bilgi.ZRapor(Db.con(), true, Tarih.GunBasi(DateTime.Today), Tarih.GunSonu(DateTime.Today), k, false);
+            // With the register filter, no table receipt here went through the register.
+            var yazarkasa = Bilgi.ZRapor(Db.con(), true, Tarih.GunBasi(DateTime.Today), Tarih.GunSonu(DateTime.Today), k, true);
             Ayar.RestoranModu = false;
+            Assert.Equal(0m, yazarkasa.Ikram);
 
             Assert.Equal(new decimal[] { 1, 100, 10, 50, 40, 2, 130, 30, 60, 1, 80, 1, 45, 20, 80, 25, 15, 160, 100, 220 },
                 new decimal[] { r.ToplamPerakendeSatisAdet, r.ToplamPerakendeSatisTutar, r.PerakendeIskonto, r.PerakendeNakitOdeme, r.PerakendeKrediKartiOdeme, r.ToplamCariSatisAdet, r.ToplamCariSatisTutar, r.CariNakitOdeme, r.CariKrediKartiOdeme, r.MasaAdetKapali, r.MasaTutarKapali, r.MasaAdetAcik, r.MasaTutarAcik, r.Ikram, r.MasaNakit, r.Masraf, r.IadeToplam, r.NakitToplam, r.KKToplam, r.Kasa });

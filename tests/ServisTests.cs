@@ -100,6 +100,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AdisyonYazicisiYokkenIstekBekler()
+        {
+            Reg.KaydetYazici("Adisyon", "");
+            int masa = AcikMasa("Bahçe 5", out frFis fis);
+            Satir(fis, Ortam.Urun("Çorba", 100), 1, 1);
+            int istek = Ekle.Fis(Db.con(), new frFis { Tip = 18, MasaId = masa });
+            using (var form = new frmServis())
+            {
+                form.YazdirmaServisi();
+                Assert.Equal(DateTime.MinValue, Bilgi.Fis(Db.con(), istek, false, false).Tarih);
+                Reg.KaydetYazici("Adisyon", "AdisyonBahce5");
+                form.YazdirmaServisi();
+            }
+            Assert.Contains("Masa: Bahçe 5", Ortam.Yazilan("AdisyonBahce5"));
+            Assert.NotEqual(DateTime.MinValue, Bilgi.Fis(Db.con(), istek, false, false).Tarih);
+        }
+
+        [Fact]
         public void MasaMutfakAyniUrunuBirlestirir()
         {
             Global.AktifKullanici = new frKullanici { Id = kullanici, Ad = "Ayşe" };

@@ -52,6 +52,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ReceteSatisiHareketteBirKezDuser()
+        {
+            Ayar.RestoranModu = true;
+            int depo = Ekle.Depo(Db.con(), 0, "Mutfak Deposu", true);
+            int un = Ekle.Urun(Db.con(), new frUrun { Ad = "Pide unu", KategoriId = Bilgi.Urun(Db.con(), Ortam.Urun("x")).KategoriId, Malzeme = true });
+            int pide = Ortam.Urun("Kıymalı pide", 60);
+            Ekle.Recete(Db.con(), new frUrunRecete { UrunId = pide, MalzemeId = un, Miktar = 0.2m });
+            Ortam.Satir(Ortam.Fis(3, depo), un, 10, 1);
+            Ortam.Satir(Ortam.Fis(1, depo), pide, 5, 60);
+            Ayar.RestoranModu = false;
+
+            var hareket = Liste.UrunHareket(Db.con(), un, depo);
+            Assert.StartsWith("Reçete Satış", hareket.Last().IslemTipi);
+            Assert.Equal(9m, hareket.Last().Stok);
+        }
+
+        [Fact]
         public void DepolarVeAnaDepo()
         {
             int depo = Ekle.Depo(Db.con(), 0, "Şube", true);

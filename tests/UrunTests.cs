@@ -60,12 +60,15 @@ namespace Tests
 
             Sil.UrunPasif(Db.con(), t.Id);
             Assert.Null(Bilgi.UrunBulId(Db.con(), t.Id));
+            Assert.DoesNotContain(Liste.UrunAra(Db.con(), "8690000000050"), u => u.Id == t.Id);
             Assert.Contains(Liste.Urunler(Db.con(), kat, false), u => u.Id == t.Id);
         }
 
         [Fact]
         public void BarkodVePluKurallari()
         {
+            // With no scale barcode yet, the first one already has the prefix searched for.
+            Assert.StartsWith("270000", Bilgi.MaxBarkod(Db.con(), true));
             Ekle.Urun(Ortam.Db.con(), new frUrun { Ad = "Tartılı peynir", Barkod = "2700009999990" });
             Ekle.Urun(Ortam.Db.con(), new frUrun { Ad = "Raf ürünü", Barkod = "2000000999990" });
             Assert.Equal("2700010000000", Bilgi.MaxBarkod(Db.con(), true));

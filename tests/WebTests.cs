@@ -22,6 +22,10 @@ namespace Tests
             Assert.Equal(501, SunucuBilgi.SerBilgiFirmaMd5("md5-501").Id);
             Assert.Equal(501, SunucuBilgi.SerBilgiFirmaAnahtar("ANH-501").Id);
             Assert.Equal(3.5m, SunucuBilgi.SerVersiyon(501));
+            var kultur = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("tr-TR");
+            try { Assert.Equal(3.5m, SunucuBilgi.SerVersiyon(501)); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = kultur; }
             Assert.Null(SunucuBilgi.SerBilgiFirmaId(999));
             Assert.Null(SunucuBilgi.SerBilgiFirmaMd5("yok"));
             Assert.Equal(0m, SunucuBilgi.SerVersiyon(999));
@@ -46,6 +50,12 @@ namespace Tests
             int cari = Ekle.Cari(Ortam.Db.con(), 0, "Aktarım Carisi", 1, "", "", "", "", "", "", "", "", "");
             var fis = Ortam.Fis(1, 1, cari);
             Ortam.Satir(fis, Ortam.Urun("Aktarım Ürünü", 20), 3, 20);
+            // An upload the server refuses leaves the log rows to be sent next time.
+            Log.LogYazDb(Ortam.Db.con(), new frLog { Form = "Aktarım", Islem = "Deneme", Exc = "", Detay = "" });
+            Ortam.Kaydet("ariza", new { Yol = "/Api/Aktarim" });
+            Assert.False(TalvaDex.Sunucu.AktarimBaslat(502));
+            Assert.Contains(Liste.LogListe(Ortam.Db.con()), l => l.Form == "Aktarım");
+
             Ayar.RestoranModu = true;
             Assert.True(TalvaDex.Sunucu.AktarimBaslat(502));
             Ayar.RestoranModu = false;

@@ -98,19 +98,29 @@ namespace Tests
         [Fact]
         public void WebKullanicisiSiraIleBulunur()
         {
+            // The session's user goes to the client only as the server's token.
             HttpContext.Current = Istek("AktifKullaniciId=7", "9");
             HttpContext.Current.Session["AktifKullaniciId"] = 5;
             Assert.Equal(5, Genel.OgrenAktifKullanici());
-            Assert.Equal("5", HttpContext.Current.Response.Cookies["AktifKullaniciId"].Value);
+            string jeton5 = HttpContext.Current.Response.Cookies["AktifKullaniciId"].Value;
+            HttpContext.Current = Istek("", null);
+            HttpContext.Current.Session["AktifKullaniciId"] = 8;
+            Genel.OgrenAktifKullanici();
+            string jeton8 = HttpContext.Current.Response.Cookies["AktifKullaniciId"].Value;
 
-            HttpContext.Current = Istek("AktifKullaniciId=7", "9");
-            Assert.Equal(7, Genel.OgrenAktifKullanici());
-            Assert.Equal(7, HttpContext.Current.Session["AktifKullaniciId"]);
+            HttpContext.Current = Istek("AktifKullaniciId=" + jeton5, jeton8);
+            Assert.Equal(5, Genel.OgrenAktifKullanici());
+            Assert.Equal(5, HttpContext.Current.Session["AktifKullaniciId"]);
 
+            HttpContext.Current = Istek("", jeton8);
+            Assert.Equal(8, Genel.OgrenAktifKullanici());
+            Assert.Equal(8, HttpContext.Current.Session["AktifKullaniciId"]);
+
+            // A bare id in the query string or the cookie names no one.
+            HttpContext.Current = Istek("AktifKullaniciId=7", null);
+            Assert.Equal(0, Genel.OgrenAktifKullanici());
             HttpContext.Current = Istek("", "9");
-            Assert.Equal(9, Genel.OgrenAktifKullanici());
-            Assert.Equal(9, HttpContext.Current.Session["AktifKullaniciId"]);
-
+            Assert.Equal(0, Genel.OgrenAktifKullanici());
             HttpContext.Current = Istek("", null);
             Assert.Equal(0, Genel.OgrenAktifKullanici());
             HttpContext.Current = null;

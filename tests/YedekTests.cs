@@ -21,6 +21,12 @@ namespace Tests
             var eskiler = Enumerable.Range(1, 17).Select(g => DateTime.Now.AddDays(-g).ToString("yyyy.MM.dd_HH.mm.ss") + ".zip").OrderBy(a => a).ToList();
             foreach (string ad in eskiler) File.WriteAllText("C:/VelroZoYedek/" + ad, "");
 
+            // A backup that fails leaves the folder as it was: no zip, no trim.
+            Reg.sqldata = "yokdb";
+            try { Assert.StartsWith("Bir hata oluştu", AutoYedek.Baslat()); }
+            finally { Reg.sqldata = Reg.OkuSQL("SQLData"); }
+            Assert.Equal(eskiler, Directory.GetFileSystemEntries("C:/VelroZoYedek").Select(Path.GetFileName).OrderBy(a => a));
+
             string zip = AutoYedek.Baslat();
             // The three oldest are trimmed; the new zip stays.
             Assert.Equal(eskiler.Skip(3).Append(zip.Substring(zip.LastIndexOf('\\') + 1)), Directory.GetFiles("C:/VelroZoYedek").Select(Path.GetFileName).OrderBy(a => a));

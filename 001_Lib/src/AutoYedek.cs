@@ -33,9 +33,14 @@ namespace Lib
                     return "";
                 }
 
-                // The result of Yedekle is not checked. If the backup fails, an empty folder is
-                // still zipped.
+                // A failed backup stops here: its empty folder is removed, and nothing is zipped,
+                // trimmed or uploaded.
                 string YedekAl = Yedekle(yol, h.con(90));
+                if (YedekAl != "Yedek Alındı")
+                {
+                    Directory.Delete(yol, true);
+                    return YedekAl;
+                }
                 string sonuc = Ziple(yol);
                 if (sonuc == "")
                 {

@@ -92,7 +92,7 @@ namespace Lib
                 decimal b = Convert.ToDecimal(r) + 10;
                 if (b == 10)
                 {
-                    if (plu) { b = 220000000011; }
+                    if (plu) { b = 270000000011; }
                     else { b = 200000000011; }
                 }
                 return b.ToString();
@@ -586,7 +586,6 @@ namespace Lib
                     {
                         masafisleri = new List<frFis>();
                     }
-                    var masaDetaylari = masafisleri.Where(x => x.Detaylar != null).SelectMany(x => x.Detaylar).ToList();
                     var masaOdemeler = Liste.Odeme(con, 0, 16, true, true, BasTarih, BitTarih, 0, false, AktifKullaniciId, null, false);
                     if(masaOdemeler == null)
                     {
@@ -597,6 +596,7 @@ namespace Lib
                         masafisleri = masafisleri.Where(u => u.Yazarkasa == true).ToList();
                         masaOdemeler = masaOdemeler.Where(u => u.Yazarkasa == true).ToList();
                     }
+                    var masaDetaylari = masafisleri.Where(x => x.Detaylar != null).SelectMany(x => x.Detaylar).ToList();
                     var acikMasalar = masafisleri.Where(u => u.Tarih == DateTime.MinValue).ToList();
                     var kapaliMasalar = masafisleri.Where(u => u.Tarih != DateTime.MinValue).ToList();
                     r.MasaAdetAcik = acikMasalar.Count();

@@ -275,9 +275,11 @@ namespace Lib
                 {
                     string sqlekle = $@"INSERT INTO [frKategori]
                                    ([Ad]
+                                   ,[SiraNo]
                                    ,[Aktif])
                              VALUES
                                    ({Format.Str(Ad)}
+                                   ,{SiraNo}
                                    ,{1}
                                    ) select SCOPE_IDENTITY()";
 
@@ -378,9 +380,11 @@ namespace Lib
                 {
                     string sqlekle = $@"INSERT INTO [frSalon]
                                    ([Ad]
+                                   ,[SiraNo]
                                    ,[Aktif])
                              VALUES
                                    ({Format.Str(Ad)}
+                                   ,{SiraNo}
                                    ,{1}
                                    ) select SCOPE_IDENTITY()";
 
@@ -418,11 +422,13 @@ namespace Lib
                     string sqlekle = $@"INSERT INTO [frMasa]
                                    ([Ad]
                                    ,[SalonId]
+                                   ,[SiraNo]
                                    ,[GeciciAd]
                                    ,[Aktif])
                              VALUES
                                    ({Format.Str(Ad)}
                                    ,{SalonId}
+                                   ,{SiraNo}
                                    ,{Format.Str(GeciciAd)}
                                    ,{1}
                                    ) select SCOPE_IDENTITY()";
@@ -496,9 +502,11 @@ namespace Lib
                 {
                     string sqlekle = $@"INSERT INTO [frYazici]
                                    ([Ad]
+                                   ,[Yol]
                                    ,[Aktif])
                              VALUES
                                    ({Format.Str(Ad)}
+                                   ,{Format.Str(Yol)}
                                    ,{Format.Bit(true)}
                                     )select SCOPE_IDENTITY()";
 
@@ -666,7 +674,7 @@ namespace Lib
                                    ,{t.PluNo}
                                    ,{t.Minimal}
                                    ,{t.YaziciId}
-                                   ,{Format.Bit(true)}
+                                   ,{Format.Bit(t.Qr)}
                                    ,{Format.Str(t.Aciklama)}
                                    ,{Format.Str(t.Kod)}
                                    ,{Format.Bit(t.Malzeme)}

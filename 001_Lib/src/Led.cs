@@ -11,6 +11,10 @@ namespace Lib
         {
             try
             {
+                // Like Yaz, each command opens the port and closes it when done.
+                Kapat();
+                ledPort.BaudRate = 2400;
+                ledPort.Open();
                 ledPort.Write(new byte[] { 0x1B }, 0, 1);
                 ledPort.Write(new byte[] { 0x51 }, 0, 1);
                 ledPort.Write(new byte[] { 0x41 }, 0, 1);
@@ -30,12 +34,13 @@ namespace Lib
                 ledPort.Write(new byte[] { 32 }, 0, 1);
                 ledPort.Write(new byte[] { 32 }, 0, 1);
                 ledPort.Write(new byte[] { 0x0D }, 0, 1);
-
+                Kapat();
                 return true;
             }
             catch (Exception ex)
             {
                 Log.YazTxt(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + " " + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ex.Message.ToString());
+                Kapat();
                 return false;
             }
         }
@@ -86,6 +91,7 @@ namespace Lib
             catch (Exception ex)
             {
                 Log.YazTxt("led - " + ex.Message.ToString());
+                Kapat();
                 return false;
             }
         }
@@ -94,16 +100,21 @@ namespace Lib
         {
             try
             {
+                Kapat();
+                ledPort.BaudRate = 2400;
+                ledPort.Open();
                 ledPort.Write(new byte[] { 0x0C }, 0, 1);
                 ledPort.Write(new byte[] { 0x1B }, 0, 1);
                 ledPort.Write(new byte[] { 0x73 }, 0, 1);
                 ledPort.Write(new byte[] { 0x32 }, 0, 1);
+                Kapat();
                 return true;
 
             }
             catch (Exception ex)
             {
                 Log.YazTxt(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + " " + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ex.Message.ToString());
+                Kapat();
                 return false;
             }
         }
@@ -112,15 +123,20 @@ namespace Lib
         {
             try
             {
+                Kapat();
+                ledPort.BaudRate = 2400;
+                ledPort.Open();
                 ledPort.Write(new byte[] { 0x1B }, 0, 1);
                 ledPort.Write(new byte[] { 0x73 }, 0, 1);
                 ledPort.Write(new byte[] { 0x30 }, 0, 1);
+                Kapat();
                 return true;
 
             }
             catch (Exception ex)
             {
                 Log.YazTxt(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + " " + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ex.Message.ToString());
+                Kapat();
                 return false;
             }
         }

@@ -88,9 +88,9 @@ namespace Lib
                 var liste = con.Query<frUrunRecete>(sorgu).ToList();
                 return liste;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                Global.GirisHata = true;
+                Log.Yzdb(con, ex, MethodBase.GetCurrentMethod().DeclaringType.Name, MethodBase.GetCurrentMethod().Name, "");
                 return null;
             }
         }
@@ -127,8 +127,9 @@ namespace Lib
                 }
                 return liste;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Yzdb(con, ex, MethodBase.GetCurrentMethod().DeclaringType.Name, MethodBase.GetCurrentMethod().Name, "");
                 return null;
             }
         }
@@ -845,7 +846,7 @@ namespace Lib
                               isnull((k.Ad),'') as Kategori 
                               from frUrun u
                               left join frKategori k on k.Id = u.KategoriId
-                              Where u.Aktif=1 and u.Ad like @kelime or u.Barkod like @kelime";
+                              Where u.Aktif=1 and (u.Ad like @kelime or u.Barkod like @kelime)";
                 // The search term is wrapped in % on both sides to give a contains match. An empty
                 // term matches every active product.
                 var parametre = new { kelime = "%" + kelime + "%" };
@@ -1170,14 +1171,15 @@ namespace Lib
                             stok -= item.Miktar;
                             break;
                     }
-                    // Recipe rows (Recete=1) are ingredient consumption for a sold product. They
-                    // are deducted here on top of whatever their receipt Tip already did. For a
-                    // Tip 1 recipe row, this takes the quantity off twice.
+                    // Recipe rows (Recete=1) are ingredient consumption for a sold product. A row
+                    // whose receipt Tip already took the quantity off (a sale) is not taken off
+                    // again.
                     if (item.Recete==true)
                     {
                         item.IslemTipi = "Reçete Satış( "+item.ReceteUrunAd+" )";
+                        if (item.SafDeger != -1)
+                            stok -= item.Miktar;
                         item.SafDeger = -1;
-                        stok -= item.Miktar;
                     }
                     item.Stok = stok;
                 }
@@ -1281,7 +1283,7 @@ namespace Lib
                 // Borc, Alacak or Hesap.
                 if (Ayar.CariBakiyeleriGosterme)
                 {
-                    sorgu = "Select * from frCari Where Aktif=1";
+                    sorgu = "Select * from frCari Where Aktif=1" + cariFiltre;
                 }
                 else
                 {

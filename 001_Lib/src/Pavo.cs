@@ -122,10 +122,10 @@ namespace Lib
 
 
                         // The item object is written with single quotes. The whole body has every
-                        // single quote turned into a double quote just before sending, including
-                        // any single quote inside these values.
+                        // single quote turned into a double quote just before sending, so text
+                        // values go in through Js, which leaves no quote of either kind in them.
                         urunler += @"{
-                                            'Name': '" + item.UrunAd + @"',
+                                            'Name': '" + Js(item.UrunAd) + @"',
                                             'IsGeneric': false,
                                             'UnitCode': 'C62',
                                             'TaxGroupCode': '" + kdv + @"',
@@ -214,17 +214,17 @@ namespace Lib
                                         },
                                         'CustomerParty': {
                                           'CustomerType': " + cTipi + @",
-                                          'FirstName': '" + ad + @"',
+                                          'FirstName': '" + Js(ad) + @"',
                                           'MiddleName': '',
                                           'FamilyName': '.',
-                                          'CompanyName': '" + ad + @"',
+                                          'CompanyName': '" + Js(ad) + @"',
                                           'TaxOfficeCode': '',
-                                          'TaxNumber': '" + tc + @"',
+                                          'TaxNumber': '" + Js(tc) + @"',
                                           'Phone': '',
                                           'EMail': '',
                                           'Country': 'Türkiye',
-                                          'City': '" + sehir + @"',
-                                          'District': '" + ilce + @"',
+                                          'City': '" + Js(sehir) + @"',
+                                          'District': '" + Js(ilce) + @"',
                                           'Neighborhood': '',
                                           'Address': ''
                                         }
@@ -247,9 +247,9 @@ namespace Lib
                     // This sets the protocol for the whole process, not only this request.
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     var client = new RestClient("http://" + Ayar.PavoIp + "/CompleteSale");
-                    // Waits 5 seconds for the terminal. After a timeout the response content is
-                    // empty and is returned as it is.
-                    client.Timeout = 5000;
+                    // The terminal answers once the card is read (CardReadTimeout 30 s) and the
+                    // payment is done, so the wait is longer than the card read.
+                    client.Timeout = 90000;
                     var request = new RestRequest(Method.POST);
                     request.AddHeader("Accept", "application/json");
                     request.Parameters.Clear();
@@ -261,6 +261,9 @@ namespace Lib
                     string content = response.Content;
 
                     Log.YazTxt("cevap : " + content);
+                    // No answer (a time-out or a lost connection) is a failure, not a sale.
+                    if (response.ResponseStatus != ResponseStatus.Completed)
+                        return ("Hata : " + response.ErrorMessage);
                     // The response is parsed only when it mentions InvoiceNo. A parse failure is
                     // logged inside PavoCevap and does not change the returned text.
                     if (content.Contains("InvoiceNo"))
@@ -302,6 +305,16 @@ namespace Lib
             }
 
         }
+        /// <summary>
+        /// A text value for the single-quoted body: JSON-escaped, with its single quotes written
+        /// as \u0027, so the quote swap before sending leaves it one JSON string.
+        /// </summary>
+        static string Js(string x)
+        {
+            string j = Newtonsoft.Json.JsonConvert.ToString(x ?? "");
+            return j.Substring(1, j.Length - 2).Replace("'", "\\u0027");
+        }
+
         /// <summary>
         /// Pairs with the terminal at Ayar.PavoIp using Ayar.PavoSeriNo. It returns "OK" on
         /// success, "Hata : " plus the terminal message on a reported error, "Hata" on an empty or
@@ -352,8 +365,9 @@ namespace Lib
 
                 return ("Hata");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.YazTxt("Pavo Pair - " + ex.Message);
                 return ("");
             }
         }

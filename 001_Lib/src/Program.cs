@@ -252,11 +252,11 @@ namespace Lib
                     int id = Convert.ToInt32(System.Web.HttpContext.Current.Session["AktifKullaniciId"]);
                     if (System.Web.HttpContext.Current.Response.Cookies["AktifKullaniciId"] == null)
                     {
-                        System.Web.HttpContext.Current.Response.Cookies.Add(new System.Web.HttpCookie("AktifKullaniciId", id.ToString()));
+                        System.Web.HttpContext.Current.Response.Cookies.Add(new System.Web.HttpCookie("AktifKullaniciId", KullaniciJetonu(id)));
                     }
                     else
                     {
-                        System.Web.HttpContext.Current.Response.Cookies["AktifKullaniciId"].Value = id.ToString();
+                        System.Web.HttpContext.Current.Response.Cookies["AktifKullaniciId"].Value = KullaniciJetonu(id);
                     }
                     return id;
                 }
@@ -264,16 +264,16 @@ namespace Lib
                 string query = System.Web.HttpContext.Current.Request.QueryString["AktifKullaniciId"];
                 if (!string.IsNullOrEmpty(query))
                 {
-                    int id = Convert.ToInt32(query);
+                    int id = JetondanKullanici(query);
                     System.Web.HttpContext.Current.Session["AktifKullaniciId"] = id;
-                    System.Web.HttpContext.Current.Response.Cookies["AktifKullaniciId"].Value = id.ToString();
+                    System.Web.HttpContext.Current.Response.Cookies["AktifKullaniciId"].Value = KullaniciJetonu(id);
                     return id;
                 }
 
                 var cookie = System.Web.HttpContext.Current.Request.Cookies["AktifKullaniciId"];
                 if (cookie != null)
                 {
-                    int id = Convert.ToInt32(cookie.Value);
+                    int id = JetondanKullanici(cookie.Value);
                     System.Web.HttpContext.Current.Session["AktifKullaniciId"] = id;
                     return id;
                 }
@@ -283,6 +283,21 @@ namespace Lib
             {
                 return 0;
             }
+        }
+
+        /// <summary>
+        /// The user id leaves the server only inside a token that the server protected, so a query
+        /// string or a cookie names no user that the server did not hand out. A token that does not
+        /// open throws.
+        /// </summary>
+        private static string KullaniciJetonu(int id)
+        {
+            return System.Web.HttpServerUtility.UrlTokenEncode(System.Web.Security.MachineKey.Protect(System.Text.Encoding.UTF8.GetBytes(id.ToString()), "AktifKullaniciId"));
+        }
+
+        private static int JetondanKullanici(string jeton)
+        {
+            return Convert.ToInt32(System.Text.Encoding.UTF8.GetString(System.Web.Security.MachineKey.Unprotect(System.Web.HttpServerUtility.UrlTokenDecode(jeton), "AktifKullaniciId")));
         }
 
         public static bool SqlBaglantiKontrol(SqlConnection con)
@@ -517,8 +532,9 @@ namespace Lib
         public static DateTime NetSaati()
         {
             var html = System.Net.WebRequest.Create("http://www.microsoft.com");
-            var resp = html.GetResponse();
-            var d = resp.Headers["date"];
+            string d;
+            using (var resp = html.GetResponse())
+                d = resp.Headers["date"];
             return DateTime.ParseExact(d, "ddd, dd MMM yyyy HH:mm:ss 'GMT'",
                          System.Globalization.DateTimeFormatInfo.InvariantInfo, System.Globalization.DateTimeStyles.AssumeUniversal);
 
@@ -638,7 +654,9 @@ namespace Lib
                                     INSERT INTO frStok (UrunId, DepoId, Stok) VALUES ({u.Id}, {d.Id}, {Format.Dec(u.Stok)});
                                 END
                                 ";
-                        Sorgu(db.con(90), stok);
+                        // A failed update leaves the recalculation undone, to be run again.
+                        if (Sorgu(db.con(90), stok) == 0)
+                            return false;
                     }
                 }
                 Log.YazTxt("Toplu Stok Hesaplama Yapıldı");
@@ -657,7 +675,8 @@ namespace Lib
         {
             try
             {
-                long Barkod = Convert.ToInt64(BarkodNo);
+                // Read back with its leading zeros, so each digit keeps its place.
+                string Barkod = Convert.ToInt64(BarkodNo).ToString().PadLeft(BarkodNo.Length, '0');
                 string BAR1 = Barkod.ToString().Substring(0, 1);
                 string BAR2 = Barkod.ToString().Substring(2, 1);
                 string BAR3 = Barkod.ToString().Substring(4, 1);
@@ -713,6 +732,9 @@ namespace Lib
             [System.Runtime.InteropServices.DllImport("user32.dll")]
             private static extern IntPtr GetDC(IntPtr hwnd);
 
+            [System.Runtime.InteropServices.DllImport("user32.dll")]
+            private static extern int ReleaseDC(IntPtr hwnd, IntPtr hdc);
+
             public static string EkranBoyutuOgren()
             {
                 try
@@ -720,6 +742,7 @@ namespace Lib
                     IntPtr desktop = GetDC(IntPtr.Zero);
                     int PhysicalScreenWidth = GetDeviceCaps(desktop, DESKTOPHORZRES);
                     int PhysicalScreenHeight = GetDeviceCaps(desktop, DESKTOPVERTRES);
+                    ReleaseDC(IntPtr.Zero, desktop);
                     return PhysicalScreenWidth + "x" + PhysicalScreenHeight;
                 }
                 catch (Exception)

@@ -33,8 +33,8 @@ namespace Lib
         {
             try
             {
-                int deger = Convert.ToInt32(Registry.CurrentUser.OpenSubKey("Software")
-                    .OpenSubKey("Bs").GetValue(anahtar));
+                using var bs = Registry.CurrentUser.OpenSubKey(@"Software\Bs");
+                int deger = Convert.ToInt32(bs.GetValue(anahtar));
                 if ((deger == 1))
                     return true;
                 else
@@ -66,13 +66,15 @@ namespace Lib
         {
             try
             {
-                string deger = Convert.ToString(Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("Bs").OpenSubKey("SQL").GetValue(anahtar));
+                using var sql = Registry.CurrentUser.OpenSubKey(@"Software\Bs\SQL");
+                string deger = Convert.ToString(sql.GetValue(anahtar));
                 return deger;
             }
             catch (Exception ex)
             {
                 Log.YazTxt("Reg OkuSQL - " + ex.Message.ToString());
-                Registry.CurrentUser.CreateSubKey("Software").CreateSubKey("Bs").CreateSubKey("SQL").SetValue(anahtar, "");
+                using var yeni = Registry.CurrentUser.CreateSubKey(@"Software\Bs\SQL");
+                yeni.SetValue(anahtar, "");
                 return "";
             }
 
@@ -212,8 +214,8 @@ namespace Lib
         {
             try
             {
-                string deger = Convert.ToString(Registry.CurrentUser.OpenSubKey("Software")
-                    .OpenSubKey("Bs").GetValue(anahtar));
+                using var bs = Registry.CurrentUser.OpenSubKey(@"Software\Bs");
+                string deger = Convert.ToString(bs.GetValue(anahtar));
 
                 // For these two keys only, the two fixed substrings are removed from the stored
                 // text before returning.
@@ -292,7 +294,8 @@ namespace Lib
         {
             try
             {
-                Registry.CurrentUser.CreateSubKey("Software").CreateSubKey("Bs").SetValue(anahtar, deger);
+                using var bs = Registry.CurrentUser.CreateSubKey(@"Software\Bs");
+                bs.SetValue(anahtar, deger);
                 return true;
             }
             catch (Exception exp)

@@ -41,17 +41,17 @@ namespace Lib
                 // The header goes before its details and payments; if a later delete throws, the
                 // catch returns 0 and the earlier deletes stay done, since no transaction is used.
                 string query = string.Format("Delete frFis Where Id = {0}", FisId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
 
                 string query2 = string.Format("Delete frFisDetay Where FisId = {0}", FisId);
-                var result2 = con.Query<int>(query2).FirstOrDefault();
+                var result2 = con.Execute(query2);
 
 
                 string query3 = string.Format("Delete frOdeme Where FisId = {0}", FisId);
-                var result3 = con.Query<int>(query3).FirstOrDefault();
+                var result3 = con.Execute(query3);
 
-                // Only the first query's scalar is returned; the detail and payment results are
-                // not reported.
+                // Only the header delete's row count is returned; the detail and payment counts
+                // are not reported.
                 return result;
             }
             catch (Exception ex)
@@ -101,7 +101,7 @@ namespace Lib
                 string query = string.Format(@"Update frFis Set Aktif=0 {0},SilinmeTarihi={1},SilinmeAciklama={2} Where Id = {3}
                               Update frFisDetay Set Aktif=0 Where FisId={4}
                               Update frOdeme Set Aktif=0 Where FisId={5}", hesap, Format.Trh(DateTime.Now, true), Format.Str(SilinmeAciklama), FisId, FisId, FisId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
 
                 // This runs after deactivation so the stock recalculation sees the lines as
                 // already inactive.
@@ -132,9 +132,9 @@ namespace Lib
             try
             {
                 string query = string.Format("Update frFisDetay Set Aktif=0 Where Id = {0}", FisDetayId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 string query2 = string.Format("Update frFisDetayIlave Set Aktif=0 Where FisDetayId = {0}", FisDetayId);
-                var result2 = con.Query<int>(query2).FirstOrDefault();
+                var result2 = con.Execute(query2);
                 return result;
             }
             catch (Exception ex)
@@ -169,7 +169,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Update  frUrun Set Aktif=0 Where Id = {0}", UrunId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -184,7 +184,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Delete from frKategori where Id = {0}", KategoriId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -199,7 +199,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Delete from frSalon Where Id = {0}", KategoriId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -214,7 +214,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Delete from frCari where Id = {0}", CariId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -229,7 +229,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Update frYazici Set Aktif=0 Where Id= {0}", Id);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -244,7 +244,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Update frIlave Set Aktif=0 Where Id = {0}", IlaveId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -259,7 +259,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Update frUrunRecete Set Aktif=0 Where Id = {0}", Id);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -286,7 +286,7 @@ namespace Lib
                 }
 
                 string query = string.Format("Delete from frOdeme Where Id = {0}", OdemeId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -305,7 +305,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Delete frFisDetayRecete Where FisId={0} and FisDetayId={1}", FisId, FisDetayId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -320,7 +320,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Update frOdeme Set Aktif=0 Where Id = {0}", OdemeId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -338,10 +338,10 @@ namespace Lib
             try
             {
                 string query = string.Format("Delete frFisDetay Where Id = {0}", FisDetayId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
 
                 string query2 = string.Format("Delete frFisDetayIlave Where FisDetayId = {0}", FisDetayId);
-                var result2 = con.Query<int>(query2).FirstOrDefault();
+                var result2 = con.Execute(query2);
                 return result;
             }
             catch (Exception ex)
@@ -356,7 +356,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Delete frFisDetayIlave Where Id = {0}", FisDetayIlaveId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -371,7 +371,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Update frDepo Set Aktif=0 Where Id = {0}", DepoId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)
@@ -386,7 +386,7 @@ namespace Lib
             try
             {
                 string query = string.Format("Update frOdemeTipi Set Aktif=0 Where Id = {0}", OdemeTipiId);
-                var result = con.Query<int>(query).FirstOrDefault();
+                var result = con.Execute(query);
                 return result;
             }
             catch (Exception ex)

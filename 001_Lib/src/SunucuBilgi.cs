@@ -88,10 +88,9 @@ namespace Lib
                 ApiResult Gel = JsonConvert.DeserializeObject<ApiResult>(Sonuc);
 
                 decimal vbn = 0;
-                // Message holds the version as text, parsed with the current culture, so the
-                // decimal separator depends on the machine's locale.
+                // Message holds the version as text with a dot, read the same on every locale.
                 if (Gel.Status)
-                    vbn = Convert.ToDecimal(Gel.Message);
+                    vbn = Convert.ToDecimal(Gel.Message, System.Globalization.CultureInfo.InvariantCulture);
                 return vbn;
             }
             catch (Exception)

@@ -33,7 +33,9 @@ namespace Lib
             {
                 if (Ayar.TeraziPort.StartsWith("COM"))
                 {
-                    teraziDinle();
+                    // A port that does not open leaves devam false and the scale unheard.
+                    if (!teraziDinle())
+                        return false;
                     okuyalim = true;
                     devam = true;
                     return true;
@@ -260,8 +262,8 @@ namespace Lib
                 mySerialPort.StopBits = StopBits.One;
                 mySerialPort.DataBits = 8;
                 mySerialPort.Handshake = Handshake.None;
-                // The handler is added on every call, so repeated calls can leave it attached more
-                // than once.
+                // Taken off first, so repeated calls leave the handler attached once.
+                mySerialPort.DataReceived -= new SerialDataReceivedEventHandler(DataReceivedHandler);
                 mySerialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceivedHandler);
                 mySerialPort.Open();
                 return true;

@@ -15,8 +15,8 @@ namespace Lib
         {
 			try
 			{
-				var client = new HttpClient();
-				var request = new HttpRequestMessage(HttpMethod.Post, "https://api.wamessage.app/whatsapp/sendmessage/multi");
+				using var client = new HttpClient();
+				using var request = new HttpRequestMessage(HttpMethod.Post, "https://api.wamessage.app/whatsapp/sendmessage/multi");
 				request.Headers.Add("Authorization", "Bearer YOUR_API_TOKEN");
 				var content = new MultipartFormDataContent();
 				content.Add(new StringContent("YOUR_REG_ID"), "reg_id");
@@ -27,7 +27,7 @@ namespace Lib
 				content.Add(new StringContent(""), "send_time");
 				content.Add(new StringContent("1"), "send_speed");
 				request.Content = content;
-				var response = await client.SendAsync(request);
+				using var response = await client.SendAsync(request);
 				response.EnsureSuccessStatusCode();
 				return await response.Content.ReadAsStringAsync();
 			}

@@ -374,10 +374,8 @@ namespace Lib
 				yetkiii = yetkiler.Where(u => u.Ad == "Satış Ekranı Miktar Düşür").FirstOrDefault();
 				if (yetkiii == null)
 				{
-					// Durum is not set in this block, so it carries whatever the previous block
-					// left, which is false because the İkram-free blocks above always set false
-					// after Z Raporu and Satış Fişleri Giriş.
 					yetki.Ad = "Satış Ekranı Miktar Düşür";
+					yetki.Durum = false;
 					// Inserting a name into this list also requires a matching assignment in
 					// YetkiCek, or the new flag is never loaded.
 					Ekle.Yetki(con, yetki);

@@ -67,11 +67,11 @@ namespace Servis
                     {
                         frMasa Masa = Bilgi.Masa(db.con(), masaFis.MasaId);
 
-                         MasaAdisyon(Masa);
-
-                        // This runs whether or not MasaAdisyon printed, since its result is not
-                        // checked.
-                        Genel.Sorgu(db.con(), string.Format("Update frFis Set Tarih={0} Where Id={1}",Format.Trh(DateTime.Now, true),masaFis.Id));
+                        // The request is stamped once its bill is printed, or when the table has
+                        // no bill to print; a failed print or a missing bill printer leaves it for
+                        // the next pass.
+                        if (MasaAdisyon(Masa) || Masa?.MasaFisi == null || Masa.MasaFisi.Id == 0)
+                            Genel.Sorgu(db.con(), string.Format("Update frFis Set Tarih={0} Where Id={1}",Format.Trh(DateTime.Now, true),masaFis.Id));
 
                     }
 
@@ -132,16 +132,18 @@ namespace Servis
                     frKullanici f = Bilgi.Kullanici(db.con(), ilk.KullaniciId);
                     if (f != null) Masa.Kullanici = f.Ad;
 
-                    XtraReport rpr = new XtraReport();
-                    rpr.LoadLayout("C:\\PelbeDor\\Masa\\Mutfak.repx");
-                    rpr.DataSource = new List<frMasa> { Masa };
-                    rpr.ShowPrintMarginsWarning = false;
-                    rpr.ShowPrintStatusDialog = false;
-                    rpr.PrintingSystem.ShowMarginsWarning = false;
-                    rpr.PrintingSystem.ShowPrintStatusDialog = false;
-                    // Rows are marked only after Print returns. If it throws, nothing in this
-                    // group is recorded and the pass stops.
-                    rpr.Print(yazici.Yol);
+                    using (XtraReport rpr = new XtraReport())
+                    {
+                        rpr.LoadLayout("C:\\PelbeDor\\Masa\\Mutfak.repx");
+                        rpr.DataSource = new List<frMasa> { Masa };
+                        rpr.ShowPrintMarginsWarning = false;
+                        rpr.ShowPrintStatusDialog = false;
+                        rpr.PrintingSystem.ShowMarginsWarning = false;
+                        rpr.PrintingSystem.ShowPrintStatusDialog = false;
+                        // Rows are marked only after Print returns. If it throws, nothing in this
+                        // group is recorded and the pass stops.
+                        rpr.Print(yazici.Yol);
+                    }
 
 
 
@@ -185,15 +187,17 @@ namespace Servis
                 List<frMasa> liste = new List<frMasa>();
                 liste.Add(Masa);
                
-                XtraReport xr = new XtraReport();
-                xr.LoadLayout("C:\\PelbeDor\\Masa\\Adisyon.repx");
-                xr.DataSource = null;
-                xr.DataSource = liste;
-                xr.ShowPrintMarginsWarning = false;
-                xr.ShowPrintStatusDialog = false;
-                xr.PrintingSystem.ShowMarginsWarning = false;
-                xr.PrintingSystem.ShowPrintStatusDialog = false;
-                xr.Print(yazici);
+                using (XtraReport xr = new XtraReport())
+                {
+                    xr.LoadLayout("C:\\PelbeDor\\Masa\\Adisyon.repx");
+                    xr.DataSource = null;
+                    xr.DataSource = liste;
+                    xr.ShowPrintMarginsWarning = false;
+                    xr.ShowPrintStatusDialog = false;
+                    xr.PrintingSystem.ShowMarginsWarning = false;
+                    xr.PrintingSystem.ShowPrintStatusDialog = false;
+                    xr.Print(yazici);
+                }
 
 
 
@@ -299,14 +303,16 @@ namespace Servis
                         MasaFisi = new frFis() { Id = Masa.MasaFisi.Id, Tarih = DateTime.Now, Detaylar = yazilacakurunler }
                     };
 
-                    XtraReport rpr = new XtraReport();
-                    rpr.LoadLayout("C:\\PelbeDor\\Masa\\Mutfak.repx");
-                    rpr.DataSource = new List<frMasa> { Masa3 };
-                    rpr.ShowPrintMarginsWarning = false;
-                    rpr.ShowPrintStatusDialog = false;
-                    rpr.PrintingSystem.ShowMarginsWarning = false;
-                    rpr.PrintingSystem.ShowPrintStatusDialog = false;
-                    rpr.Print(yaziciAyar.Yol);
+                    using (XtraReport rpr = new XtraReport())
+                    {
+                        rpr.LoadLayout("C:\\PelbeDor\\Masa\\Mutfak.repx");
+                        rpr.DataSource = new List<frMasa> { Masa3 };
+                        rpr.ShowPrintMarginsWarning = false;
+                        rpr.ShowPrintStatusDialog = false;
+                        rpr.PrintingSystem.ShowMarginsWarning = false;
+                        rpr.PrintingSystem.ShowPrintStatusDialog = false;
+                        rpr.Print(yaziciAyar.Yol);
+                    }
 
 
 

@@ -16,7 +16,7 @@ namespace DevExpress.XtraReports.UI
         public bool ShowPrintStatusDialog { get; set; }
     }
 
-    public class XtraReport
+    public class XtraReport : IDisposable
     {
         private string[] sablon = new string[0];
 
@@ -47,6 +47,11 @@ namespace DevExpress.XtraReports.UI
             }
             string dosya = string.Concat(printerName.Split(Path.GetInvalidFileNameChars())) + ".txt";
             File.AppendAllText(dosya, yazi.ToString(), new UTF8Encoding(false));
+        }
+
+        // The report holds nothing that needs releasing here.
+        public void Dispose()
+        {
         }
 
         private static IEnumerable Kayitlar(object kaynak)

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the two Windows calls Genel.EkranHelper makes (user32 GetDC and gdi32
+ * Stand-in for the Windows calls Genel.EkranHelper makes (user32 GetDC and ReleaseDC, gdi32
  * GetDeviceCaps), built by stubs/hazirla.sh as libekran.so; Lib.dll.config points the library's
  * user32.dll and gdi32.dll at it. The screen is the X display's default screen (DISPLAY), read
  * through libX11; without a display both sizes are 0.
@@ -36,4 +36,12 @@ int GetDeviceCaps(void *dc, int indeks)
     if (indeks == DESKTOPHORZRES) return en(dc, varsayilan(dc));
     if (indeks == DESKTOPVERTRES) return boy(dc, varsayilan(dc));
     return 0;
+}
+
+/* The display stays open for the next GetDC, so there is nothing to release. */
+int ReleaseDC(void *pencere, void *dc)
+{
+    (void)pencere;
+    (void)dc;
+    return 1;
 }

@@ -5,7 +5,9 @@ the licence server (always refuses), the backup upload, the QR menu, the interne
 address services, the WhatsApp sending service, and plain sign-in stand-ins for the e-invoice
 service and the delivery platform (with its order endpoint). It also plays the payment terminal
 on its own port. Each endpoint works on the small store below: what one call stores, a later call
-reads back. Paths under /_standin/ let a test or a person add records and read what arrived.
+reads back. Paths under /_standin/ let a test or a person add records and read what arrived;
+a record {"Yol": path} under /_standin/ariza makes the next call of that path fail with 503, or,
+with "Bekle": seconds, answer that much later, as a server that is down or a terminal that waits.
 """
 import base64
 import email.parser
@@ -24,7 +26,7 @@ from urllib.parse import parse_qs, urlparse
 
 KILIT = threading.Lock()
 DEPO = {"firma": [], "paket": [], "sorgu": [], "aktarim": [], "yedek": [], "menu": [], "whatsapp": [],
-        "efatura": {}, "maxijet": [], "pavo": []}
+        "efatura": {}, "maxijet": [], "pavo": [], "ariza": []}
 JETON = {}
 PAVO_SERI = os.environ.get("PAVO_SERI", "PAV0000001")
 YEDEK_KLASOR = os.environ.get("YEDEK_KLASOR", "/tmp/pos-web/yedek")
@@ -102,6 +104,15 @@ class Isleyici(BaseHTTPRequestHandler):
         yol = url.path
         if yol.startswith("/_standin/"):
             return self.standin(yol[10:], q)
+        with KILIT:
+            ariza = next((a for a in DEPO["ariza"] if a.get("Yol") == yol), None)
+            if ariza:
+                DEPO["ariza"].remove(ariza)
+        if ariza and ariza.get("Bekle"):
+            time.sleep(ariza["Bekle"])
+        elif ariza:
+            self.govde()  # read, so the connection's next request starts clean
+            return self.cevap(503, {"Status": False, "Message": "Hizmet kullanılamıyor"})
         if host == "icanhazip.com":
             return self.cevap(200, self.client_address[0] + "\n", "text/plain")
         if host in ("www.google.com", "www.microsoft.com"):

@@ -10,8 +10,8 @@ namespace TalvaDex
     {
         /// <summary>
         /// Pushes the last SunucuGun days of data for this firm to the central server. Returns true
-        /// when transfer is off or the firm is unknown, and false only when an exception escapes;
-        /// the send result itself is not checked.
+        /// when transfer is off or the firm is unknown, and false when the upload fails or an
+        /// exception escapes.
         /// </summary>
         public static bool AktarimBaslat(int FirmaId)
         {
@@ -83,13 +83,16 @@ namespace TalvaDex
                         model.ListeGarsonSatis = AlGarsonSatis(SunucuGun);
 
                         model.DataAdi = Reg.OkuSQL("SQLServer") + " -- " + Reg.OkuSQL("SQLData");
-                        // The response of Gonder is ignored, so the steps below run even if the
-                        // upload failed.
-                        Gonder("", model);
+                        string cevap = Gonder("", model);
+                        if (cevap.StartsWith("Error: "))
+                        {
+                            Lib.Log.YazTxt("Sunucu Aktarım Hatası : " + cevap);
+                            return false;
+                        }
                         Lib.Log.YazTxt("Sunucu Yedeklendi");
-                        // Every log row is marked as sent, including rows written after ListeLog
-                        // was read.
-                        Lib.Genel.Sorgu(h.con(90), "Update frLog Set Gon=" + Format.Bit(true) + "");
+                        // Only the log rows that went out in ListeLog are marked as sent.
+                        if (model.ListeLog != null && model.ListeLog.Count > 0)
+                            Dapper.SqlMapper.Execute(h.con(90), "Update frLog Set Gon=@Gon Where Id in @Idler", new { Gon = true, Idler = model.ListeLog.Select(l => l.Id).ToList() });
                     }
                 }
 
@@ -123,12 +126,14 @@ namespace TalvaDex
 
                 if (response.ErrorMessage != null)
                     return "Error: " + response.ErrorMessage;
+                if (!response.IsSuccessful)
+                    return "Error: " + (int)response.StatusCode + " " + response.Content;
 
                 return response.Content;
             }
             catch (Exception ex)
             {
-                return ex.Message.ToString();
+                return "Error: " + ex.Message.ToString();
             }
 
         }
