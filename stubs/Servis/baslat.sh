@@ -7,10 +7,10 @@
 # run/<printer name>.txt.
 set -e
 ROOT=$(cd "$(dirname "$0")/../.." && pwd)
-BIN=$ROOT/002_Servis/bin/Debug/net48
+BIN=$ROOT/Servis/bin/Debug/net48
 RUN=$ROOT/run
 export SQL_SERVER=${SQL_SERVER:-127.0.0.1} SQL_DATA=${SQL_DATA:-posdb} SQL_USER=${SQL_USER:-posuser} SQL_PASS=${SQL_PASS:-pospass}
-dotnet build "$ROOT/002_Servis/Servis.csproj" -nologo -v q
+dotnet build "$ROOT/Servis/Servis.csproj" -nologo -v q
 bash "$ROOT/stubs/SqlServer/setup.sh"
 gcc -shared -fPIC -O2 -o "$ROOT/stubs/WinPath/winpath.so" "$ROOT/stubs/WinPath/winpath.c" -ldl
 mkdir -p "$RUN/C:/PelbeDor/Masa"

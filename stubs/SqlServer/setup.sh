@@ -25,5 +25,5 @@ ALTER ROLE :"user" PASSWORD :'pass';
 CREATE DATABASE :"data" OWNER :"user" TEMPLATE template0 ENCODING 'UTF8' LOCALE 'C.UTF-8' LOCALE_PROVIDER icu ICU_LOCALE 'tr-TR';
 SQL
 export PGPASSWORD="$SQL_PASS"
-psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U "$SQL_USER" -d "$SQL_DATA" -f standin.sql -f ../../001_Lib/db/schema.sql >/dev/null
+psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U "$SQL_USER" -d "$SQL_DATA" -f standin.sql -f ../../Lib/db/schema.sql >/dev/null
 echo "PostgreSQL $VER ready: database $SQL_DATA, login $SQL_USER"
