@@ -1,4 +1,3 @@
-using DevExpress.Data.IO;
 using DevExpress.XtraReports.UI;
 using Lib;
 using System;
@@ -91,10 +90,7 @@ namespace Servis
                 foreach (var urungrup in yaziciurun)
                 {
                     frFisDetay ilk = urungrup.First();
-                    int yazid = ilk.YaziciId;
-
-
-                    frYazici yazici = Bilgi.Yazici(db.con(),yazid);
+                    frYazici yazici = Bilgi.Yazici(db.con(), ilk.YaziciId);
                     
                     // Rows for a printer without a path stay unprinted and are picked up again on
                     // every pass.
@@ -129,8 +125,8 @@ namespace Servis
                     Masa.MasaFisi.Detaylar = yazdirilmayaniurun;
                     Masa.MasaFisi.Tarih = DateTime.Now;
 
-                    frKullanici f = Bilgi.Kullanici(db.con(), ilk.KullaniciId);
-                    if (f != null) Masa.Kullanici = f.Ad;
+                    frKullanici kullanici = Bilgi.Kullanici(db.con(), ilk.KullaniciId);
+                    if (kullanici != null) Masa.Kullanici = kullanici.Ad;
 
                     using (XtraReport rpr = new XtraReport())
                     {
@@ -234,7 +230,7 @@ namespace Servis
                     {
                         // Urun is loaded when missing, because the grouping below needs
                         // Urun.YaziciId.
-                        Entity entity = new frFisDetay
+                        yazdirilmayanlar.Add(new frFisDetay
                         {
                             Id = detay.Id,
                             UrunId = detay.UrunId,
@@ -246,10 +242,7 @@ namespace Servis
                             Aciklama = detay.Aciklama,
                             Ilaveler = detay.Ilaveler,
                             YazdirildiMiktar=detay.YazdirildiMiktar
-                        };
-
-                        frFisDetay y = (frFisDetay)entity;
-                        yazdirilmayanlar.Add(y);
+                        });
 
                     }
 
@@ -295,7 +288,7 @@ namespace Servis
 
                     if (yazilacakurunler.Count == 0) continue;
 
-                    frMasa Masa3 = new frMasa()
+                    frMasa mutfakMasa = new frMasa()
                     {
                         Id = Masa.Id,
                         Ad = Masa.Ad,
@@ -306,7 +299,7 @@ namespace Servis
                     using (XtraReport rpr = new XtraReport())
                     {
                         rpr.LoadLayout("C:\\PelbeDor\\Masa\\Mutfak.repx");
-                        rpr.DataSource = new List<frMasa> { Masa3 };
+                        rpr.DataSource = new List<frMasa> { mutfakMasa };
                         rpr.ShowPrintMarginsWarning = false;
                         rpr.ShowPrintStatusDialog = false;
                         rpr.PrintingSystem.ShowMarginsWarning = false;

@@ -64,8 +64,3 @@ namespace DevExpress.XtraEditors
         }
     }
 }
-
-namespace DevExpress.Data.IO
-{
-    internal static class NamespaceMarker { }
-}
