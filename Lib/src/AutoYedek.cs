@@ -19,11 +19,10 @@ namespace Lib
         {
             try
             {
-                bool ac = Genel.SqlAnaPc();
                 // Only the main SQL machine takes backups.
-                if (!ac) { return "Ana Pc Değil"; }
+                if (!Genel.SqlAnaPc()) { return "Ana Pc Değil"; }
 
-                dbHelper h = new dbHelper();
+                dbHelper db = new dbHelper();
 
                 Log.YazTxt("Yedek Al Başladı");
                 string yol = KlasorOlustur();
@@ -35,7 +34,7 @@ namespace Lib
 
                 // A failed backup stops here: its empty folder is removed, and nothing is zipped,
                 // trimmed or uploaded.
-                string YedekAl = Yedekle(yol, h.con(90));
+                string YedekAl = Yedekle(yol, db.con(90));
                 if (YedekAl != "Yedek Alındı")
                 {
                     Directory.Delete(yol, true);
@@ -81,8 +80,6 @@ namespace Lib
         {
             try
             {
-                dbHelper h = new dbHelper();
-
                 string yol = "C:\\VelroZoYedek";
 
                 if (Directory.Exists(yol))
@@ -203,7 +200,7 @@ namespace Lib
                 // Both the database name and the file path are passed as parameters, not spliced
                 // into the SQL.
                 string komut = "BACKUP DATABASE @Data TO DISK = @Dosya";
-                int sonuc = Dapper.SqlMapper.Execute(con, komut, new { Data = con.Database, Dosya = dosya });
+                Dapper.SqlMapper.Execute(con, komut, new { Data = con.Database, Dosya = dosya });
                 Log.YazTxt("Dosyaya Yedek Alındı : " + con.Database);
                 return "Yedek Alındı";
             }

@@ -288,15 +288,15 @@ namespace Lib
             {
                 string q = string.Format("select * from frMasa Where Id={0}", Id);
                 var r = con.Query<frMasa>(q).FirstOrDefault();
-                string f = string.Format("SELECT TOP 1 * FROM frFis WHERE Aktif=1 and Tip=16 and MasaId = {0} AND Tarih IS NULL ORDER BY Id DESC", Id);
-                var masa = con.Query<frFis>(f).FirstOrDefault();
-                if (masa == null)
+                string fisSorgu = string.Format("SELECT TOP 1 * FROM frFis WHERE Aktif=1 and Tip=16 and MasaId = {0} AND Tarih IS NULL ORDER BY Id DESC", Id);
+                var acikFis = con.Query<frFis>(fisSorgu).FirstOrDefault();
+                if (acikFis == null)
                 {
                     r.MasaFisi = new frFis();
                 }
                 else
                 {
-                    r.MasaFisi = Fis(con, masa.Id, true, true);
+                    r.MasaFisi = Fis(con, acikFis.Id, true, true);
                     if(r.MasaFisi == null) { r.MasaFisi = new frFis(); }
                 }
                
@@ -634,12 +634,12 @@ namespace Lib
 				r.Kasa = r.NakitToplam + r.KKToplam - r.Masraf - r.IadeToplam - r.CariOdeme;
                 //kasa - banka ve banka - kasa transferleri
                 var bankaTransferleri = fisler.Where(u => u.Tip == 19).ToList();
-                var odemeler2 = odemeler.Where(u => u.Tip == 19).ToList();
-                if(odemeler2 == null)
+                var transferOdemeleri = odemeler.Where(u => u.Tip == 19).ToList();
+                if(transferOdemeleri == null)
                 {
-                    odemeler2 = new List<frOdeme>();
+                    transferOdemeleri = new List<frOdeme>();
                 }
-                foreach (var i in odemeler2)
+                foreach (var i in transferOdemeleri)
                 {
                     i.Fis = Fis(con, i.FisId, false, false);
                     if(i.Fis == null)
@@ -647,7 +647,7 @@ namespace Lib
                         i.Fis = new frFis();
                     }
                 }
-                r.KasadanBankaya = bankaTransferleri.Where(u => u.KaynakId == 1 && u.HedefId > 1).Sum(u => odemeler2.Where(o => o.FisId == u.Id && o.OdemeTipiId == u.KaynakId).Sum(o => o.Tutar));
+                r.KasadanBankaya = bankaTransferleri.Where(u => u.KaynakId == 1 && u.HedefId > 1).Sum(u => transferOdemeleri.Where(o => o.FisId == u.Id && o.OdemeTipiId == u.KaynakId).Sum(o => o.Tutar));
                 r.BankadanKasaya = bankaTransferleri.Where(u => u.KaynakId > 1 && u.HedefId == 1).Sum(u => odemeler.Where(o => o.FisId == u.Id && o.OdemeTipiId == u.KaynakId).Sum(o => o.Tutar));
                 return r;
             }

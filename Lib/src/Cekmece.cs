@@ -33,7 +33,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("cekmeceAc - " + ex.Message.ToString());
+                Log.YazTxt("cekmeceAc - " + ex.Message);
                 return false;
             }
         }
@@ -75,7 +75,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("cekmeceAc - " + ex.Message.ToString());
+                Log.YazTxt("cekmeceAc - " + ex.Message);
                
                 // Cleanup runs only on failure; on success the port is already closed and disposed
                 // above.
@@ -97,7 +97,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("cekmeceKapat - " + ex.Message.ToString());
+                Log.YazTxt("cekmeceKapat - " + ex.Message);
                 return false;
             }
         }

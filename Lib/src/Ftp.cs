@@ -36,7 +36,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                return "Hata : " + ex.Message.ToString();
+                return "Hata : " + ex.Message;
             }
         }
     }

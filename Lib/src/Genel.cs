@@ -15,8 +15,7 @@ namespace Lib
         {
             try
             {
-                int a = con.Execute(Sorgu);
-                return a;
+                return con.Execute(Sorgu);
             }
             catch (Exception ex)
             {
@@ -34,7 +33,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Genel ByteToImage - " + ex.Message.ToString());
+                Log.YazTxt("Genel ByteToImage - " + ex.Message);
                 return null;
             }
         }
@@ -63,7 +62,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Baglanti Kontrol Hata : " + ex.Message.ToString());
+                Log.YazTxt("Baglanti Kontrol Hata : " + ex.Message);
                 return false;
             }
         }
@@ -77,10 +76,7 @@ namespace Lib
                 {
                     deger = 30;
                 }
-                double hs = ConvertMinutesToMilliseconds(deger);
-
-                int hesap = Convert.ToInt32(hs);
-                return hesap;
+                return Convert.ToInt32(ConvertMinutesToMilliseconds(deger));
             }
             catch (Exception)
             {
@@ -112,9 +108,7 @@ namespace Lib
         {
             try
             {
-                string pcAdi = "";
-                pcAdi = Dns.GetHostName();
-                return pcAdi;
+                return Dns.GetHostName();
             }
             catch (Exception ex)
             {
@@ -214,7 +208,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Baglanti Kontrol Hata : " + ex.Message.ToString());
+                Log.YazTxt("Baglanti Kontrol Hata : " + ex.Message);
                 return true;
             }
         }
@@ -229,10 +223,9 @@ namespace Lib
                 }
                 else
                 {
-                    System.Globalization.CultureInfo textInfo = System.Threading.Thread.CurrentThread.CurrentCulture;
-                    System.Globalization.TextInfo cultInfo = textInfo.TextInfo;
+                    System.Globalization.TextInfo textInfo = System.Threading.Thread.CurrentThread.CurrentCulture.TextInfo;
                     Gelen = Gelen.ToLower();
-                    Gelen = cultInfo.ToTitleCase(Gelen);
+                    Gelen = textInfo.ToTitleCase(Gelen);
                 }
 
                 return Gelen;
@@ -304,15 +297,14 @@ namespace Lib
         {
             try
             {
-                dbHelper db = new dbHelper();
                 string sorgu = "select * from frKullanici Where Aktif=1";
-                var Liste = con.Query<frKullanici>(sorgu).ToList();
+                con.Query<frKullanici>(sorgu).ToList();
                 return true;
 
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Baglanti Kontrol Hata : " + ex.Message.ToString());
+                Log.YazTxt("Baglanti Kontrol Hata : " + ex.Message);
                 return false;
             }
         }
@@ -322,22 +314,22 @@ namespace Lib
             try
             {
                 string yeniSql = "ALTER INDEX [PK_frUrun] ON [dbo].[frUrun] REBUILD PARTITION = ALL WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON)";
-                int ss = con.Execute(yeniSql);
+                con.Execute(yeniSql);
 
                 yeniSql = "ALTER INDEX [PK_frTabloLog] ON [dbo].[frTabloLog] REBUILD PARTITION = ALL WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON)";
-                int ss12 = con.Execute(yeniSql);
+                con.Execute(yeniSql);
 
                 yeniSql = "ALTER INDEX [PK_frFis] ON [dbo].[frFis] REBUILD PARTITION = ALL WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON)";
-                int ss124 = con.Execute(yeniSql);
+                con.Execute(yeniSql);
 
                 yeniSql = "ALTER INDEX [PK_frFisDetay] ON [dbo].[frFisDetay] REBUILD PARTITION = ALL WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON)";
-                int ss14 = con.Execute(yeniSql);
+                con.Execute(yeniSql);
 
                 yeniSql = "ALTER INDEX [PK_frOdeme] ON [dbo].[frOdeme] REBUILD PARTITION = ALL WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON)";
-                int s1 = con.Execute(yeniSql);
+                con.Execute(yeniSql);
 
                 yeniSql = "ALTER INDEX [PK_frBilgi] ON [dbo].[frBilgi] REBUILD PARTITION = ALL WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON)";
-                int dsd = con.Execute(yeniSql);
+                con.Execute(yeniSql);
 
                 return 1;
             }
@@ -368,7 +360,7 @@ namespace Lib
             {
                 var dosya = $@"{yol}\\{con.Database}_{DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss")}.bak";
                 var sQuery = $"BACKUP DATABASE [{con.Database.Replace("]", "]]")}] TO DISK = @dosya";
-                int s = con.Execute(sQuery, new { dosya });
+                con.Execute(sQuery, new { dosya });
                 return "Yedek alındı";
             }
             catch (Exception ex)
@@ -379,7 +371,7 @@ namespace Lib
                 }
                 else
                 {
-                    return "Bir hata oluştu : " + ex.Message.ToString();
+                    return "Bir hata oluştu : " + ex.Message;
                 }
             }
         }
@@ -453,7 +445,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt(ex.Message.ToString());
+                Log.YazTxt(ex.Message);
                 return "";
             }
         }
@@ -463,19 +455,19 @@ namespace Lib
             try
             {
                 string biosSerial = "";
-                SelectQuery cpuQuer = new SelectQuery("Win32_BIOS");
-                ManagementObjectSearcher searcher1 = new ManagementObjectSearcher(cpuQuer);
-                ManagementObjectCollection biosCpuCollection = searcher1.Get();
-                foreach (ManagementObject share in biosCpuCollection)
+                SelectQuery biosQuery = new SelectQuery("Win32_BIOS");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(biosQuery);
+                ManagementObjectCollection biosCollection = searcher.Get();
+                foreach (ManagementObject bios in biosCollection)
                 {
-                    biosSerial = share["SerialNumber"].ToString();
+                    biosSerial = bios["SerialNumber"].ToString();
                 }
                 return biosSerial;
 
             }
             catch (Exception ex)
             {
-                Log.YazTxt(ex.Message.ToString());
+                Log.YazTxt(ex.Message);
                 return "";
             }
         }
@@ -508,9 +500,7 @@ namespace Lib
         {
             try
             {
-                string pcAdi = "";
-                pcAdi = Dns.GetHostName();
-                return pcAdi;
+                return Dns.GetHostName();
             }
             catch (Exception ex)
             {
@@ -677,18 +667,18 @@ namespace Lib
             {
                 // Read back with its leading zeros, so each digit keeps its place.
                 string Barkod = Convert.ToInt64(BarkodNo).ToString().PadLeft(BarkodNo.Length, '0');
-                string BAR1 = Barkod.ToString().Substring(0, 1);
-                string BAR2 = Barkod.ToString().Substring(2, 1);
-                string BAR3 = Barkod.ToString().Substring(4, 1);
-                string BAR4 = Barkod.ToString().Substring(6, 1);
-                string BAR5 = Barkod.ToString().Substring(8, 1);
-                string BAR6 = Barkod.ToString().Substring(10, 1);
-                string BAR7 = Barkod.ToString().Substring(1, 1);
-                string BAR8 = Barkod.ToString().Substring(3, 1);
-                string BAR9 = Barkod.ToString().Substring(5, 1);
-                string BAR10 = Barkod.ToString().Substring(7, 1);
-                string BAR11 = Barkod.ToString().Substring(9, 1);
-                string BAR12 = Barkod.ToString().Substring(11, 1);
+                string BAR1 = Barkod.Substring(0, 1);
+                string BAR2 = Barkod.Substring(2, 1);
+                string BAR3 = Barkod.Substring(4, 1);
+                string BAR4 = Barkod.Substring(6, 1);
+                string BAR5 = Barkod.Substring(8, 1);
+                string BAR6 = Barkod.Substring(10, 1);
+                string BAR7 = Barkod.Substring(1, 1);
+                string BAR8 = Barkod.Substring(3, 1);
+                string BAR9 = Barkod.Substring(5, 1);
+                string BAR10 = Barkod.Substring(7, 1);
+                string BAR11 = Barkod.Substring(9, 1);
+                string BAR12 = Barkod.Substring(11, 1);
                 int a = Convert.ToInt32(BAR1);
                 int b = Convert.ToInt32(BAR2);
                 int c = Convert.ToInt32(BAR3);
@@ -707,11 +697,7 @@ namespace Lib
                 int sonraki = 10 * ((toplam + 9) / 10);
 
                 int KontrolNo = sonraki - toplam;
-                string kNo = Convert.ToString(BarkodNo);
-                string dhsjh = kNo.Substring(0, 12);
-                string barTxt = (dhsjh + Convert.ToString(KontrolNo));
-
-                return barTxt;
+                return BarkodNo.Substring(0, 12) + KontrolNo;
             }
             catch (Exception ex)
             {

@@ -9,7 +9,7 @@ namespace Lib
 {
     public class HizliBil
     {
-        static string GelenUsurname = "";
+        static string GelenKullaniciAdi = "";
         static string GelenSifre = "";
 
 
@@ -52,7 +52,7 @@ namespace Lib
 
                 // A null deserialize result throws here, and the catch below rethrows it as an
                 // encrypt error.
-                GelenUsurname = encryptResult.username;
+                GelenKullaniciAdi = encryptResult.username;
 
                 GelenSifre = encryptResult.password;
 
@@ -102,10 +102,7 @@ namespace Lib
                 // The login reply is read as a JSON array and only the first token is used; an
                 // empty array yields a null token.
                 var loginResult = JsonConvert.DeserializeObject<List<LoginResponse>>(loginText);
-                var d = loginResult.FirstOrDefault();
-                string token = d?.Token;
-
-                return token;
+                return loginResult.FirstOrDefault()?.Token;
             }
             catch (Exception ex)
             {
@@ -119,11 +116,11 @@ namespace Lib
             {
                 // The encrypt call is made once per process; later calls reuse the cached values
                 // even if they are out of date.
-                if (GelenUsurname == "")
+                if (GelenKullaniciAdi == "")
                 {
                     KullaniciAdiSifreAl();
                 }
-                string token = Login(GelenUsurname, GelenSifre);
+                string token = Login(GelenKullaniciAdi, GelenSifre);
                 return token;
             }
             catch (Exception ex)

@@ -39,7 +39,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + " " + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ex.Message.ToString());
+                Log.YazTxt(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + " " + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ex.Message);
                 Kapat();
                 return false;
             }
@@ -57,7 +57,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + " " + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ex.Message.ToString());
+                Log.YazTxt(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + " " + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ex.Message);
                 return false;
             }
         }
@@ -90,7 +90,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("led - " + ex.Message.ToString());
+                Log.YazTxt("led - " + ex.Message);
                 Kapat();
                 return false;
             }
@@ -113,7 +113,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + " " + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ex.Message.ToString());
+                Log.YazTxt(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + " " + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ex.Message);
                 Kapat();
                 return false;
             }
@@ -135,7 +135,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + " " + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ex.Message.ToString());
+                Log.YazTxt(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + " " + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ex.Message);
                 Kapat();
                 return false;
             }

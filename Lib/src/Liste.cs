@@ -1941,14 +1941,14 @@ namespace Lib
                     item.Detaylar = Liste.FisDetay(con, item.Id, 0, 0, false, false, DateTime.Today, DateTime.Today);
                     item.Odemeler = Liste.Odeme(con, item.Id, 0, false, false, DateTime.Today, DateTime.Today,0,false,0);
                 }
-                frFis Z = new frFis();
-                Z.Id = -1;
-                Z.Aktif = true;
+                frFis odemeFisi = new frFis();
+                odemeFisi.Id = -1;
+                odemeFisi.Aktif = true;
                 // The id -1 row carries the active payments from bas up to the end of today, in
                 // descending date order. It is appended after the deleted receipts.
-                Z.Odemeler = Liste.Odeme(con, 0, 0, true, true, bas, Tarih.GunSonu(DateTime.Today), 0, true,0);
+                odemeFisi.Odemeler = Liste.Odeme(con, 0, 0, true, true, bas, Tarih.GunSonu(DateTime.Today), 0, true,0);
             
-                liste.Add(Z);
+                liste.Add(odemeFisi);
                 if (Ayar.RestoranModu)
                 {
                     // In restaurant mode, every table with an unpaid balance is appended as its

@@ -29,7 +29,7 @@ namespace Lib
             }
             catch (Exception x)
             {
-                Console.WriteLine(x.Message.ToString());
+                Console.WriteLine(x.Message);
                 return false;
             }
         }
@@ -98,10 +98,9 @@ namespace Lib
             {
                 log.LocalIp = Genel.GetLocalIp();
                 log.Tarih = DateTime.Now;
-                string yazi = "";
                 // The verbatim interpolated string keeps its own line breaks and leading spaces,
                 // so each field appears on its own line as well as after the explicit NewLine.
-                yazi = $@"Detay: {log.Detay}
+                string yazi = $@"Detay: {log.Detay}
                                  {Environment.NewLine} Form: {log.Form}
                                  {Environment.NewLine} Tarih: {log.Tarih.ToString("dd.MM.yyyy HH:mm")}
                                  {Environment.NewLine} Kullanici: {log.Kullanici}
@@ -117,7 +116,7 @@ namespace Lib
             }
             catch (Exception x)
             {
-                Console.WriteLine(x.Message.ToString());
+                Console.WriteLine(x.Message);
                 return false;
             }
         }
@@ -190,7 +189,7 @@ namespace Lib
             catch (Exception ex)
             {
 
-                YazTxt(ex.Message.ToString());
+                YazTxt(ex.Message);
                 return false;
             }
         }

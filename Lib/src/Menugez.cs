@@ -42,8 +42,8 @@ namespace Lib
                 var kategoriler = Liste.Kategori(db.con(90), true);
                 foreach (var k in kategoriler)
                 {
-                    var mnKateogri = new mnKategori { Ad = k.Ad, AdTr = k.Ad, EpId = k.Id, SiraNo = k.SiraNo };
-                    mnKateogri.ListeUrun = new List<mnUrun>();
+                    var kategori = new mnKategori { Ad = k.Ad, AdTr = k.Ad, EpId = k.Id, SiraNo = k.SiraNo };
+                    kategori.ListeUrun = new List<mnUrun>();
                     var urunler = Liste.Urunler(db.con(90), k.Id, true);
                     if (urunler == null) urunler = new List<frUrun>();
                     // Only products with the Qr flag are uploaded. A category left with no
@@ -53,11 +53,11 @@ namespace Lib
                     {
                         var mnUrun = new mnUrun { Ad = u.Ad, SiraNo = u.SiraNo, EpId = u.Id, Fiyat = u.SatisFiyat, AdTr = u.Ad, AciklamaTr = u.Aciklama };
                         if (model.ListeKategori == null) model.ListeKategori = new List<mnKategori>();
-                        mnKateogri.ListeUrun.Add(mnUrun);
+                        kategori.ListeUrun.Add(mnUrun);
                     }
-                    if (mnKateogri.ListeUrun != null && mnKateogri.ListeUrun.Count > 0)
+                    if (kategori.ListeUrun != null && kategori.ListeUrun.Count > 0)
                     {
-                        model.ListeKategori.Add(mnKateogri);
+                        model.ListeKategori.Add(kategori);
                     }
                 }
                 string sonuc = Gonder(model);
@@ -93,7 +93,7 @@ namespace Lib
             }
             catch (Exception x)
             {
-                return x.Message.ToString();
+                return x.Message;
             }
         }
         /// <summary>

@@ -43,18 +43,17 @@ namespace Lib
 
                 // Detail rows with UrunId -1 are taken as the discount line. Their amounts are
                 // summed here and made positive further down.
-                var rusm = fisDet.Where(u => u.UrunId == -1).Sum(u => u.Tutar);
+                var iskonto = fisDet.Where(u => u.UrunId == -1).Sum(u => u.Tutar);
                 // Only payment types 1 and 2 are counted. Any other payment type is left out of
                 // every total sent to the terminal.
                 var nk = fisOdm.Where(u => u.OdemeTipiId == 1).Sum(u => u.Tutar);
                 var kk = fisOdm.Where(u => u.OdemeTipiId == 2).Sum(u => u.Tutar);
                 var oT = nk + kk;
 
-                // Despite their names, oTUsd holds the type 1 total (nk) and oTEuro the type 2
-                // total (kk). Both are sent in TRY.
-                double oTUsd = Convert.ToDouble(nk);
-                double oTEuro = Convert.ToDouble(kk);
-                double oTGPrice = Convert.ToDouble(oT);
+                // Both totals are sent in TRY.
+                double nakitTutar = Convert.ToDouble(nk);
+                double kartTutar = Convert.ToDouble(kk);
+                double odemeToplam = Convert.ToDouble(oT);
 
 
 
@@ -64,9 +63,9 @@ namespace Lib
 
                 // The discount may be stored as a negative amount. Flipping the sign lets the
                 // gross total and PriceEffect add it back as a positive figure.
-                if (rusm < 0)
+                if (iskonto < 0)
                 {
-                    rusm = rusm * -1;
+                    iskonto = iskonto * -1;
                 }
 
                 string odemeler = "";
@@ -74,11 +73,11 @@ namespace Lib
                 {
                     // double.ToString follows the current culture. The Replace turns a decimal
                     // comma into the point JSON needs, e.g. "12,5" becomes 12.5.
-                    odemeler += "{'Mediator': 1, 'Amount': " + oTUsd.ToString().Replace(",", ".") + ", 'CurrencyCode': 'TRY', 'ExchangeRate': 1},";
+                    odemeler += "{'Mediator': 1, 'Amount': " + nakitTutar.ToString().Replace(",", ".") + ", 'CurrencyCode': 'TRY', 'ExchangeRate': 1},";
                 }
                 if (kk > 0)
                 {
-                    odemeler += "{'Mediator': 2, 'Amount': " + oTEuro.ToString().Replace(",", ".") + ", 'CurrencyCode': 'TRY', 'ExchangeRate': 1},";
+                    odemeler += "{'Mediator': 2, 'Amount': " + kartTutar.ToString().Replace(",", ".") + ", 'CurrencyCode': 'TRY', 'ExchangeRate': 1},";
                 }
 
                 // Drops the trailing comma so the array stays valid JSON. With no type 1 or 2
@@ -144,14 +143,14 @@ namespace Lib
 
                 // Pairing runs before every sale. Any result other than "OK" stops the sale and
                 // returns a connection error.
-                string pgs = Pair();
-                Log.YazTxt("pairle : " + pgs);
-                if (pgs == "OK")
+                string eslesme = Pair();
+                Log.YazTxt("pairle : " + eslesme);
+                if (eslesme == "OK")
                 {
 
                     // Gross price is payments plus discount, while TotalPrice is payments only.
                     // For example, 90 paid with a 10 discount sends Gross 100 and Total 90.
-                    double sTotal = Convert.ToDouble(oT + rusm);
+                    double sTotal = Convert.ToDouble(oT + iskonto);
                     string cTipi = "1";
                     // An 11-character tax number is sent as customer type 1; any other length is
                     // sent as type 2.
@@ -176,7 +175,7 @@ namespace Lib
                                         'OrderNo': '" + OrderNo + @"',
                                         'MainDocumentType': 1,
                                         'GrossPrice': " + sTotal.ToString().Replace(",", ".") + @",
-                                        'TotalPrice': " + oTGPrice.ToString().Replace(",", ".") + @",
+                                        'TotalPrice': " + odemeToplam.ToString().Replace(",", ".") + @",
                                         'CurrencyCode': 'TRY',
                                         'ExchangeRate': 1,
                                         #isk#
@@ -233,10 +232,10 @@ namespace Lib
 
                     // A PriceEffect is added only when there is both a discount and a non-zero
                     // payment total.
-                    if (rusm > 0 && oT > 0)
+                    if (iskonto > 0 && oT > 0)
                     {
-                        double riskt = Convert.ToDouble(rusm);
-                        string ozel = "'PriceEffect': {'Type': 2, 'Rate': 0, 'Amount': " + riskt.ToString().Replace(",", ".") + @"},";
+                        double iskontoTutar = Convert.ToDouble(iskonto);
+                        string ozel = "'PriceEffect': {'Type': 2, 'Rate': 0, 'Amount': " + iskontoTutar.ToString().Replace(",", ".") + @"},";
                         pv = pv.Replace("#isk#", ozel);
 
                     }
@@ -281,7 +280,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                return ("Hata : " + ex.Message.ToString());
+                return ("Hata : " + ex.Message);
             }
 
         }
@@ -294,13 +293,12 @@ namespace Lib
         {
             try
             {
-                var r = Newtonsoft.Json.JsonConvert.DeserializeObject<RootPavoCevap>(x);
-                return r;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<RootPavoCevap>(x);
             }
             catch (Exception ex)
             {
                 Log.YazTxt(x);
-                Log.YazTxt(ex.Message.ToString());
+                Log.YazTxt(ex.Message);
                 return null;
             }
 
@@ -324,12 +322,10 @@ namespace Lib
         {
             try
             {
-                string sk = Ayar.PavoSeriNo;
-                string in2 = Ayar.PavoIp;
                 // The pairing body always uses TransactionSequence 1, whatever receipt follows.
                 string par = @"{
                                'TransactionHandle':{
-                                    'SerialNumber' :'" + sk + @"',
+                                    'SerialNumber' :'" + Ayar.PavoSeriNo + @"',
                                     'TransactionDate':'" + DateTime.Now.ToString("yyyy-MM-dd") + "T" + DateTime.Now.ToString("HH:mm:ss") + @".310773',
                                     'TransactionSequence':1,
                                     'Fingerprint':'test1'
@@ -337,7 +333,7 @@ namespace Lib
                             }";
 
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                var client = new RestClient("http://" + in2 + "/Pairing");
+                var client = new RestClient("http://" + Ayar.PavoIp + "/Pairing");
                 var request = new RestRequest(Method.POST);
                 request.AddHeader("Accept", "application/json");
                 request.Parameters.Clear();
@@ -498,7 +494,7 @@ namespace Lib
             public string SaleInquieryLink { get; set; }
             public bool IsSuspendedSale { get; set; }
             public double RemainingPaymentAmount { get; set; }
-            public List<Taxis> Taxes { get; set; }
+            public List<Tax> Taxes { get; set; }
         }
 
         class FinancialDocument
@@ -506,7 +502,7 @@ namespace Lib
             public int Id { get; set; }
             public string InvoiceNo { get; set; }
             public string DocumentNo { get; set; }
-            public Type Type { get; set; }
+            public DocumentType Type { get; set; }
         }
 
         class RootPavoCevap
@@ -520,14 +516,14 @@ namespace Lib
 
 
 
-        class Taxis
+        class Tax
         {
             public double TaxRate { get; set; }
             public double TotalTaxAmount { get; set; }
             public double TotalAmount { get; set; }
         }
 
-        class Type
+        class DocumentType
         {
             public int Id { get; set; }
             public string Name { get; set; }

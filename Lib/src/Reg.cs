@@ -42,7 +42,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Reg OkuAyar - " + ex.Message.ToString());
+                Log.YazTxt("Reg OkuAyar - " + ex.Message);
                 return false;
             }
         }
@@ -72,7 +72,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Reg OkuSQL - " + ex.Message.ToString());
+                Log.YazTxt("Reg OkuSQL - " + ex.Message);
                 using var yeni = Registry.CurrentUser.CreateSubKey(@"Software\Bs\SQL");
                 yeni.SetValue(anahtar, "");
                 return "";
@@ -182,7 +182,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Reg OkuYazici - " + ex.Message.ToString());
+                Log.YazTxt("Reg OkuYazici - " + ex.Message);
                 KaydetYazici(anahtar, "");
                 return "";
             }
@@ -200,7 +200,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Reg OkuDizayn - " + ex.Message.ToString());
+                Log.YazTxt("Reg OkuDizayn - " + ex.Message);
                 KaydetDizayn(anahtar, "");
                 return "";
             }
@@ -228,7 +228,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Reg Oku - " + ex.Message.ToString());
+                Log.YazTxt("Reg Oku - " + ex.Message);
                 Kaydet(anahtar, "");
                 return "";
             }
@@ -267,7 +267,7 @@ namespace Lib
             }
             catch (Exception exp)
             {
-                Log.YazTxt("Reg SqlKaydet - " + exp.Message.ToString());
+                Log.YazTxt("Reg SqlKaydet - " + exp.Message);
                 return false;
             }
         }
@@ -285,7 +285,7 @@ namespace Lib
             }
             catch (Exception exp)
             {
-                Log.YazTxt("Reg KlasorKaydet - " + exp.Message.ToString());
+                Log.YazTxt("Reg KlasorKaydet - " + exp.Message);
                 return false;
             }
         }
@@ -300,7 +300,7 @@ namespace Lib
             }
             catch (Exception exp)
             {
-                Log.YazTxt("Reg Kaydet - " + exp.Message.ToString());
+                Log.YazTxt("Reg Kaydet - " + exp.Message);
                 return false;
             }
         }
@@ -314,7 +314,7 @@ namespace Lib
             }
             catch (Exception exp)
             {
-                Log.YazTxt("Reg KaydetYazici - " + exp.Message.ToString());
+                Log.YazTxt("Reg KaydetYazici - " + exp.Message);
                 return false;
             }
         }
@@ -328,7 +328,7 @@ namespace Lib
             }
             catch (Exception exp)
             {
-                Log.YazTxt("Reg KaydetDizayn - " + exp.Message.ToString());
+                Log.YazTxt("Reg KaydetDizayn - " + exp.Message);
                 return false;
             }
         }
@@ -339,7 +339,7 @@ namespace Lib
         /// </summary>
         public static bool TopluOku()
         {
-            dbHelper h = new dbHelper();
+            dbHelper db = new dbHelper();
             try
             {
                 Ayar.FirmaAdi = Oku("FirmaAdi");
@@ -428,7 +428,7 @@ namespace Lib
             {
                 // This catch logs through a database connection rather than the text log, and
                 // reports false to the caller.
-                Log.Yzdb(h.con(90), exp, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
+                Log.Yzdb(db.con(90), exp, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
                 return false;
             }
         }

@@ -44,11 +44,11 @@ namespace Lib
                 var result = con.Execute(query);
 
                 string query2 = string.Format("Delete frFisDetay Where FisId = {0}", FisId);
-                var result2 = con.Execute(query2);
+                con.Execute(query2);
 
 
                 string query3 = string.Format("Delete frOdeme Where FisId = {0}", FisId);
-                var result3 = con.Execute(query3);
+                con.Execute(query3);
 
                 // Only the header delete's row count is returned; the detail and payment counts
                 // are not reported.
@@ -134,7 +134,7 @@ namespace Lib
                 string query = string.Format("Update frFisDetay Set Aktif=0 Where Id = {0}", FisDetayId);
                 var result = con.Execute(query);
                 string query2 = string.Format("Update frFisDetayIlave Set Aktif=0 Where FisDetayId = {0}", FisDetayId);
-                var result2 = con.Execute(query2);
+                con.Execute(query2);
                 return result;
             }
             catch (Exception ex)
@@ -277,12 +277,12 @@ namespace Lib
         {
             try
             {
-                var O = Bilgi.Odeme(con, OdemeId);
+                var odeme = Bilgi.Odeme(con, OdemeId);
                 // A null lookup or FisDetayId of 0 means there is no line to reset, so only the
                 // payment row is deleted.
-                if (O != null && O.FisDetayId > 0)
+                if (odeme != null && odeme.FisDetayId > 0)
                 {
-                    Lib.Genel.Sorgu(con, string.Format("Update frFisDetay Set Odendi={0}, OdendiTarih= null Where Id = {1}", 0, O.FisDetayId));
+                    Lib.Genel.Sorgu(con, string.Format("Update frFisDetay Set Odendi={0}, OdendiTarih= null Where Id = {1}", 0, odeme.FisDetayId));
                 }
 
                 string query = string.Format("Delete from frOdeme Where Id = {0}", OdemeId);
@@ -341,7 +341,7 @@ namespace Lib
                 var result = con.Execute(query);
 
                 string query2 = string.Format("Delete frFisDetayIlave Where FisDetayId = {0}", FisDetayId);
-                var result2 = con.Execute(query2);
+                con.Execute(query2);
                 return result;
             }
             catch (Exception ex)

@@ -28,7 +28,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Firma Bilgi Öğrenilirken Hata : " + ex.Message.ToString());
+                Log.YazTxt("Firma Bilgi Öğrenilirken Hata : " + ex.Message);
                 return null;
             }
 
@@ -51,7 +51,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Firma Bilgi Öğrenilirken Hata : " + ex.Message.ToString());
+                Log.YazTxt("Firma Bilgi Öğrenilirken Hata : " + ex.Message);
                 return null;
             }
 
@@ -69,7 +69,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Firma Bilgi Öğrenilirken Hata : " + ex.Message.ToString());
+                Log.YazTxt("Firma Bilgi Öğrenilirken Hata : " + ex.Message);
                 return null;
             }
 
@@ -87,11 +87,11 @@ namespace Lib
                 string Sonuc = SunucuGenel.GonderServis(Adres);
                 ApiResult Gel = JsonConvert.DeserializeObject<ApiResult>(Sonuc);
 
-                decimal vbn = 0;
+                decimal versiyon = 0;
                 // Message holds the version as text with a dot, read the same on every locale.
                 if (Gel.Status)
-                    vbn = Convert.ToDecimal(Gel.Message, System.Globalization.CultureInfo.InvariantCulture);
-                return vbn;
+                    versiyon = Convert.ToDecimal(Gel.Message, System.Globalization.CultureInfo.InvariantCulture);
+                return versiyon;
             }
             catch (Exception)
             {

@@ -30,7 +30,7 @@ namespace Lib
 
                 // AktarimGun is the one value sent as a real SQL parameter; the rest are formatted
                 // into the text through Format helpers.
-                var sonuc = con.Execute(Sorgu, new { AktarimGun = AktarimGun });
+                con.Execute(Sorgu, new { AktarimGun = AktarimGun });
 
                 return FirmaId;
             }
@@ -38,8 +38,8 @@ namespace Lib
             {
                 // The error log opens a fresh connection through dbHelper instead of reusing con,
                 // which may be the connection that failed.
-                dbHelper dB = new dbHelper();
-                Log.Yzdb(dB.con(90), ex, MethodBase.GetCurrentMethod().DeclaringType.Name, MethodBase.GetCurrentMethod().Name);
+                dbHelper db = new dbHelper();
+                Log.Yzdb(db.con(90), ex, MethodBase.GetCurrentMethod().DeclaringType.Name, MethodBase.GetCurrentMethod().Name);
                 return 0;
             }
         }

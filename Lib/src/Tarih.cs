@@ -11,14 +11,12 @@ namespace Lib
         /// </summary>
         public static DateTime GunBasi(DateTime trh)
         {
-            DateTime Deger = new DateTime(trh.Year, trh.Month, trh.Day, 0, 0, 0);
-            return Deger;
+            return new DateTime(trh.Year, trh.Month, trh.Day, 0, 0, 0);
         }
 
         public static DateTime AyBasi(DateTime trh)
         {
-            DateTime Deger = new DateTime(trh.Year, trh.Month, 1, 0, 0, 0);
-            return Deger;
+            return new DateTime(trh.Year, trh.Month, 1, 0, 0, 0);
         }
 
         /// <summary>
@@ -41,12 +39,11 @@ namespace Lib
         {
             try
             {
-                System.DateTime Deger = System.Convert.ToDateTime(trh);
-                return Deger;
+                return System.Convert.ToDateTime(trh);
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Tarih StringToTarih - " + ex.Message.ToString());
+                Log.YazTxt("Tarih StringToTarih - " + ex.Message);
                 // A fixed sentinel date is returned on a parse failure, so callers can't tell it
                 // apart from a real input of that date.
                 return new DateTime(1992, 08, 07);
@@ -55,20 +52,17 @@ namespace Lib
 
         public static DateTime YilBasi()
         {
-            DateTime d4 = new DateTime(DateTime.Today.Year, 1, 1);
-            return d4;
+            return new DateTime(DateTime.Today.Year, 1, 1);
         }
 
         public static DateTime EzeldenBeri()
         {
-            DateTime d4 = new DateTime(1992, 1, 1);
-            return d4;
+            return new DateTime(1992, 1, 1);
         }
 
         public static DateTime EzeleKadar()
         {
-            DateTime d4 = new DateTime(2992, 1, 1, 0, 0, 0);
-            return d4;
+            return new DateTime(2992, 1, 1, 0, 0, 0);
         }
 
         /// <summary>
@@ -89,8 +83,7 @@ namespace Lib
         /// </summary>
         public static DateTime Simdi(DateTime trh)
         {
-            System.DateTime d3 = new DateTime(trh.Year, trh.Month, trh.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
-            return d3;
+            return new DateTime(trh.Year, trh.Month, trh.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
         }
 
         /// <summary>
@@ -114,7 +107,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
                 return "NetYok";
             }
         }
@@ -127,14 +120,12 @@ namespace Lib
         {
             try
             {
-                Lib.dbHelper db = new dbHelper();
                 char[] Ayirac = { '.', '-', ':', ' ', '/' };
                 string[] sonuc = trh.Split(Ayirac);
                 int Yil = System.Convert.ToInt32(sonuc[2]);
                 int Ay = System.Convert.ToInt32(sonuc[1]);
                 int Gun = System.Convert.ToInt32(sonuc[0]);
-                System.DateTime Cvrt = new DateTime(Yil, Ay, Gun, 0, 0, 0);
-                return Cvrt;
+                return new DateTime(Yil, Ay, Gun, 0, 0, 0);
             }
             catch (Exception)
             {

@@ -47,7 +47,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Dinle - " + ex.Message.ToString());
+                Log.YazTxt("Dinle - " + ex.Message);
                 devam = false;
                 return false;
             }
@@ -111,18 +111,17 @@ namespace Lib
                                     int Sira = indata.IndexOf("P");
                                     if (Sira != -1)
                                     {
-                                        int Dizi = indata.IndexOf(":");
-                                        if (Dizi != -1)
+                                        int IkiNoktaSira = indata.IndexOf(":");
+                                        if (IkiNoktaSira != -1)
                                         {
                                             // The weight starts two characters after the colon and
                                             // runs six characters; it is used only if it holds a
                                             // decimal point.
-                                            int Baslangic = Dizi + 2;
+                                            int Baslangic = IkiNoktaSira + 2;
                                             string Okunacak = indata.Substring(Baslangic, 6);
                                             if (Okunacak.Contains("."))
                                             {
-                                                string Sonuc = Okunacak.Replace(" ", "").Trim();
-                                                Kg = Sonuc;
+                                                Kg = Okunacak.Replace(" ", "").Trim();
                                                 Oku = Kg;
                                             }
                                         }
@@ -150,10 +149,9 @@ namespace Lib
                                 {
                                     // This drops only the first character; the remaining text
                                     // loses "kg" and minus signs before trimming.
-                                    string SEr = indata.Substring(1, indata.Length - 1);
-                                    SEr = SEr.Replace("kg", "").Replace("-", "");
-                                    SEr = SEr.Trim();
-                                    Kg = SEr;
+                                    Kg = indata.Substring(1, indata.Length - 1);
+                                    Kg = Kg.Replace("kg", "").Replace("-", "");
+                                    Kg = Kg.Trim();
                                     Oku = Kg;
                                 }
                             }
@@ -193,7 +191,7 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                Log.YazTxt("Dinledim - " + ex.Message.ToString());
+                Log.YazTxt("Dinledim - " + ex.Message);
                 okuyalim = true;
                 devam = true;
                 return false;
@@ -221,7 +219,7 @@ namespace Lib
                     }
                     catch (Exception ex)
                     {
-                        Log.YazTxt("DataReceivedHandler - " + ex.Message.ToString());
+                        Log.YazTxt("DataReceivedHandler - " + ex.Message);
                     }
                 }
             }
@@ -239,8 +237,8 @@ namespace Lib
             }
             catch (Exception ex)
             {
-                dbHelper D = new dbHelper();
-                Log.Yzdb(D.con(90), ex, MethodBase.GetCurrentMethod().DeclaringType.Name, MethodBase.GetCurrentMethod().Name);
+                dbHelper db = new dbHelper();
+                Log.Yzdb(db.con(90), ex, MethodBase.GetCurrentMethod().DeclaringType.Name, MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }

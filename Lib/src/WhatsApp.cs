@@ -34,7 +34,7 @@ namespace Lib
 			catch (Exception ex)
 			{
 
-				return "HATA : " + ex.Message.ToString();
+				return "HATA : " + ex.Message;
 			}
 		}
 	}

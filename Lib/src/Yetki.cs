@@ -189,8 +189,8 @@ namespace Lib
                 yetki.Durum = false;
 
                 #region Fiyat Değiştirme
-                var yetkiii = yetkiler.Where(u => u.Ad == "Fiyat Değiştirme").FirstOrDefault();
-                if (yetkiii == null)
+                var mevcut = yetkiler.Where(u => u.Ad == "Fiyat Değiştirme").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Fiyat Değiştirme";
                     yetki.Durum = false;
@@ -198,8 +198,8 @@ namespace Lib
                 }
                 #endregion
                 #region Fiş Sil
-                yetkiii = yetkiler.Where(u => u.Ad == "Fiş Sil").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Fiş Sil").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Fiş Sil";
                     yetki.Durum = false;
@@ -207,8 +207,8 @@ namespace Lib
                 }
                 #endregion
                 #region İskonto Verme
-                yetkiii = yetkiler.Where(u => u.Ad == "İskonto").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "İskonto").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "İskonto";
                     yetki.Durum = false;
@@ -216,8 +216,8 @@ namespace Lib
                 }
                 #endregion
                 #region Ürün Yönetimi
-                yetkiii = yetkiler.Where(u => u.Ad == "Ürün Yönetimi").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Ürün Yönetimi").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Ürün Yönetimi";
                     yetki.Durum = false;
@@ -225,8 +225,8 @@ namespace Lib
                 }
                 #endregion
                 #region Ayarlara Giriş
-                yetkiii = yetkiler.Where(u => u.Ad == "Ayarlara Giriş").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Ayarlara Giriş").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Ayarlara Giriş";
                     yetki.Durum = false;
@@ -234,8 +234,8 @@ namespace Lib
                 }
                 #endregion
                 #region Z Raporu
-                yetkiii = yetkiler.Where(u => u.Ad == "Z Raporu").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Z Raporu").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Z Raporu";
                     // Z Raporu, Satış Fişleri Giriş and the three Ödeme Al permissions default to
@@ -245,8 +245,8 @@ namespace Lib
                 }
                 #endregion
                 #region Satış Fişleri Giriş
-                yetkiii = yetkiler.Where(u => u.Ad == "Satış Fişleri Giriş").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Satış Fişleri Giriş").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Satış Fişleri Giriş";
                     yetki.Durum = true;
@@ -254,8 +254,8 @@ namespace Lib
                 }
                 #endregion
                 #region Ürün Satışları
-                yetkiii = yetkiler.Where(u => u.Ad == "Ürün Satışları").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Ürün Satışları").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Ürün Satışları";
                     yetki.Durum = false;
@@ -263,8 +263,8 @@ namespace Lib
                 }
                 #endregion
                 #region Kullanıcı İşlemleri
-                yetkiii = yetkiler.Where(u => u.Ad == "Kullanıcı İşlemleri").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Kullanıcı İşlemleri").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Kullanıcı İşlemleri";
                     yetki.Durum = false;
@@ -272,8 +272,8 @@ namespace Lib
                 }
                 #endregion
                 #region Satış Logları
-                yetkiii = yetkiler.Where(u => u.Ad == "Satış Logları").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Satış Logları").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Satış Logları";
                     yetki.Durum = false;
@@ -281,8 +281,8 @@ namespace Lib
                 }
                 #endregion
                 #region Menu
-                yetkiii = yetkiler.Where(u => u.Ad == "Menü").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Menü").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Menü";
                     yetki.Durum = false;
@@ -290,8 +290,8 @@ namespace Lib
                 }
                 #endregion
                 #region Iade
-                yetkiii = yetkiler.Where(u => u.Ad == "İade Alımı").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "İade Alımı").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "İade Alımı";
                     yetki.Durum = false;
@@ -299,8 +299,8 @@ namespace Lib
                 }
                 #endregion
                 #region Fatura Islemleri
-                yetkiii = yetkiler.Where(u => u.Ad == "Fatura İşlemleri").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Fatura İşlemleri").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Fatura İşlemleri";
                     yetki.Durum = false;
@@ -308,8 +308,8 @@ namespace Lib
                 }
                 #endregion
                 #region Fatura Guncelle
-                yetkiii = yetkiler.Where(u => u.Ad == "Fatura Güncelle").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Fatura Güncelle").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Fatura Güncelle";
                     yetki.Durum = false;
@@ -317,8 +317,8 @@ namespace Lib
                 }
                 #endregion
                 #region Fatura Sil
-                yetkiii = yetkiler.Where(u => u.Ad == "Fatura Sil").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Fatura Sil").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Fatura Sil";
                     yetki.Durum = false;
@@ -326,8 +326,8 @@ namespace Lib
                 }
                 #endregion
                 #region Uretim
-                yetkiii = yetkiler.Where(u => u.Ad == "Üretim İşlemleri").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Üretim İşlemleri").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Üretim İşlemleri";
                     yetki.Durum = false;
@@ -335,8 +335,8 @@ namespace Lib
                 }
                 #endregion
                 #region Sayim
-                yetkiii = yetkiler.Where(u => u.Ad == "Sayım İşlemleri").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Sayım İşlemleri").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Sayım İşlemleri";
                     yetki.Durum = false;
@@ -344,8 +344,8 @@ namespace Lib
                 }
                 #endregion
                 #region Depo
-                yetkiii = yetkiler.Where(u => u.Ad == "Depo İşlemleri").FirstOrDefault();
-                if (yetkiii == null)
+                mevcut = yetkiler.Where(u => u.Ad == "Depo İşlemleri").FirstOrDefault();
+                if (mevcut == null)
                 {
                     yetki.Ad = "Depo İşlemleri";
                     yetki.Durum = false;
@@ -353,8 +353,8 @@ namespace Lib
                 }
 				#endregion
 				#region Satış Sayfası Fiş Sil
-				yetkiii = yetkiler.Where(u => u.Ad == "Satış Sayfası Fiş Sil").FirstOrDefault();
-				if (yetkiii == null)
+				mevcut = yetkiler.Where(u => u.Ad == "Satış Sayfası Fiş Sil").FirstOrDefault();
+				if (mevcut == null)
 				{
 					yetki.Ad = "Satış Sayfası Fiş Sil";
 					yetki.Durum = false;
@@ -362,8 +362,8 @@ namespace Lib
 				}
 				#endregion
 				#region Masa Taşı
-				yetkiii = yetkiler.Where(u => u.Ad == "Masa Tasi").FirstOrDefault();
-				if (yetkiii == null)
+				mevcut = yetkiler.Where(u => u.Ad == "Masa Tasi").FirstOrDefault();
+				if (mevcut == null)
 				{
 					yetki.Ad = "Masa Tasi";
 					yetki.Durum = false;
@@ -371,8 +371,8 @@ namespace Lib
 				}
 				#endregion
 				#region Satış Ekranı Miktar Düşür
-				yetkiii = yetkiler.Where(u => u.Ad == "Satış Ekranı Miktar Düşür").FirstOrDefault();
-				if (yetkiii == null)
+				mevcut = yetkiler.Where(u => u.Ad == "Satış Ekranı Miktar Düşür").FirstOrDefault();
+				if (mevcut == null)
 				{
 					yetki.Ad = "Satış Ekranı Miktar Düşür";
 					yetki.Durum = false;
@@ -382,8 +382,8 @@ namespace Lib
 				}
 				#endregion
 				#region Ikram
-				yetkiii = yetkiler.Where(u => u.Ad == "Ikram").FirstOrDefault();
-				if (yetkiii == null)
+				mevcut = yetkiler.Where(u => u.Ad == "Ikram").FirstOrDefault();
+				if (mevcut == null)
 				{
 					yetki.Ad = "Ikram";
 					yetki.Durum = false;
@@ -391,8 +391,8 @@ namespace Lib
 				}
 				#endregion
 				#region Nakit 
-				yetkiii = yetkiler.FirstOrDefault(x=>x.Ad=="Ödeme Al Nakit");
-				if (yetkiii == null)
+				mevcut = yetkiler.FirstOrDefault(x=>x.Ad=="Ödeme Al Nakit");
+				if (mevcut == null)
 				{
 					yetki.Ad = "Ödeme Al Nakit";
 					yetki.Durum = true;
@@ -400,8 +400,8 @@ namespace Lib
 				}
 				#endregion
 				#region Kart 
-				yetkiii = yetkiler.FirstOrDefault(x=>x.Ad=="Ödeme Al Kart");
-				if (yetkiii == null)
+				mevcut = yetkiler.FirstOrDefault(x=>x.Ad=="Ödeme Al Kart");
+				if (mevcut == null)
 				{
 					yetki.Ad = "Ödeme Al Kart";
 					yetki.Durum = true;
@@ -409,8 +409,8 @@ namespace Lib
 				}
 				#endregion
 				#region Hesap 
-				yetkiii = yetkiler.FirstOrDefault(x=>x.Ad=="Ödeme Al Parcalı");
-				if (yetkiii == null)
+				mevcut = yetkiler.FirstOrDefault(x=>x.Ad=="Ödeme Al Parcalı");
+				if (mevcut == null)
 				{
 					yetki.Ad = "Ödeme Al Parcalı";
 					yetki.Durum = true;

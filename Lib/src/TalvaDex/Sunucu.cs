@@ -17,33 +17,31 @@ namespace TalvaDex
         {
             try
             {
-                dbHelper h = new dbHelper();
+                dbHelper db = new dbHelper();
 
-                frFirma obj = SunucuBilgi.SerBilgiFirmaId(FirmaId);
-                if (obj != null)
+                frFirma firma = SunucuBilgi.SerBilgiFirmaId(FirmaId);
+                if (firma != null)
                 {
-                    if (obj.Aktarim)
+                    if (firma.Aktarim)
                     {
-                        int SunucuGun = 0;
-                        SunucuGun = obj.AktarimGun;
+                        int SunucuGun = firma.AktarimGun;
                         // A stored day count of 0 means the default window of 2 days.
                         if (SunucuGun == 0)
                         {
                             SunucuGun = 2;
                         }
 
-                        DateTime simdi = DateTime.Today;
                         // Start of the window: with SunucuGun = 2 this is yesterday, so the window
                         // covers yesterday and today.
-                        simdi = DateTime.Today.AddDays((SunucuGun - 1) * -1);
+                        DateTime basTarih = DateTime.Today.AddDays((SunucuGun - 1) * -1);
 
                         SunucuGonderModel model = new SunucuGonderModel();
                         model.FirmaId = FirmaId;
-                        model.ListeCari = Lib.Liste.Cari(h.con(90), 0);
+                        model.ListeCari = Lib.Liste.Cari(db.con(90), 0);
                         foreach (var item in model.ListeCari)
                         {
                             // Each statement is read only for today, whatever the window length.
-                            item.Ekstre = Lib.Liste.FisDetay(h.con(90), 0, item.Id, 0, true, false, DateTime.Today, DateTime.Today, null);
+                            item.Ekstre = Lib.Liste.FisDetay(db.con(90), 0, item.Id, 0, true, false, DateTime.Today, DateTime.Today, null);
 
                             if (item.Ekstre != null)
                             {
@@ -51,19 +49,19 @@ namespace TalvaDex
                                 item.Ekstre = item.Ekstre.OrderBy(u => u.Tarih).ToList();
                             }
                         }
-                        model.ListeKategori = Lib.Liste.KategoriTumu(h.con(90), true);
-                        model.ListeKasa = Lib.Liste.Kasa(h.con(90), simdi, Tarih.GunSonu(DateTime.Today));
-                        model.ListeFis = Lib.Liste.SunucuFis(h.con(90), simdi).ToList();
-                        model.ListeUrunSatis = Lib.Liste.UrunSatisMobil( h.con(90), simdi, Tarih.GunSonu(DateTime.Today));
-                        model.ListeFisDetayHareket = Lib.Liste.FisDetayHareket(h.con(90), simdi);
+                        model.ListeKategori = Lib.Liste.KategoriTumu(db.con(90), true);
+                        model.ListeKasa = Lib.Liste.Kasa(db.con(90), basTarih, Tarih.GunSonu(DateTime.Today));
+                        model.ListeFis = Lib.Liste.SunucuFis(db.con(90), basTarih).ToList();
+                        model.ListeUrunSatis = Lib.Liste.UrunSatisMobil( db.con(90), basTarih, Tarih.GunSonu(DateTime.Today));
+                        model.ListeFisDetayHareket = Lib.Liste.FisDetayHareket(db.con(90), basTarih);
 
                         if (Lib.Ayar.RestoranModu)
                         {
-                            model.ListeUrun = Lib.Liste.UrunlerStokFnc(h.con(90), 1, 0);
+                            model.ListeUrun = Lib.Liste.UrunlerStokFnc(db.con(90), 1, 0);
                         }
                         else
                         {
-                            model.ListeUrun = Lib.Liste.UrunlerStok(h.con(90), 1);
+                            model.ListeUrun = Lib.Liste.UrunlerStok(db.con(90), 1);
                             // In shop mode only priced products that are in stock are sent.
                             model.ListeUrun = model.ListeUrun.Where(u => u.SatisFiyat > 0 && u.Stok > 0).ToList();
                             // Lists over 750 are cut to the first 300; lists of 750 or fewer go
@@ -74,8 +72,8 @@ namespace TalvaDex
                             }
                         }
                    
-                        model.ListeMinimal = Lib.Liste.UrunlerMinimal(h.con(90));
-                        model.ListeLog = Lib.Liste.LogListe(h.con(90));
+                        model.ListeMinimal = Lib.Liste.UrunlerMinimal(db.con(90));
+                        model.ListeLog = Lib.Liste.LogListe(db.con(90));
                         model.ListeZRapor = AlZRapor(SunucuGun);
                         model.LocalVersiyon = Reg.VersiyonOgren();
                         model.ListeMasaSatis = AlMasaSatis(SunucuGun);
@@ -92,7 +90,7 @@ namespace TalvaDex
                         Lib.Log.YazTxt("Sunucu Yedeklendi");
                         // Only the log rows that went out in ListeLog are marked as sent.
                         if (model.ListeLog != null && model.ListeLog.Count > 0)
-                            Dapper.SqlMapper.Execute(h.con(90), "Update frLog Set Gon=@Gon Where Id in @Idler", new { Gon = true, Idler = model.ListeLog.Select(l => l.Id).ToList() });
+                            Dapper.SqlMapper.Execute(db.con(90), "Update frLog Set Gon=@Gon Where Id in @Idler", new { Gon = true, Idler = model.ListeLog.Select(l => l.Id).ToList() });
                     }
                 }
 
@@ -100,8 +98,8 @@ namespace TalvaDex
             }
             catch (Exception ex)
             {
-                dbHelper h = new dbHelper();
-                Log.Yzdb(h.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
+                dbHelper db = new dbHelper();
+                Log.Yzdb(db.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
                 return false;
             }
         }
@@ -133,7 +131,7 @@ namespace TalvaDex
             }
             catch (Exception ex)
             {
-                return "Error: " + ex.Message.ToString();
+                return "Error: " + ex.Message;
             }
 
         }
@@ -146,7 +144,7 @@ namespace TalvaDex
         {
             try
             {
-                dbHelper h = new dbHelper();
+                dbHelper db = new dbHelper();
                 DateTime bas = Tarih.GunBasi(DateTime.Today);
                 DateTime bit = Tarih.GunSonu(DateTime.Today);
 
@@ -155,30 +153,27 @@ namespace TalvaDex
                 List<ZRapor> liste = new List<ZRapor>();
                 for (int i = 0; i > Sayi; i--)
                 {
-                    DateTime StrBasTarih = DateTime.Today;
-                    DateTime StrBitTarih = DateTime.Today;
-
-                    StrBasTarih = bas.AddDays(i);
-                    StrBitTarih = bit.AddDays(i);
+                    DateTime StrBasTarih = bas.AddDays(i);
+                    DateTime StrBitTarih = bit.AddDays(i);
 
                     StrBasTarih = Tarih.GunBasi(StrBasTarih);
                     StrBitTarih = Tarih.GunSonu(StrBitTarih);
 
                     // Each report covers exactly one day, from its start to its end.
-                    ZRapor liste1 = Lib.Bilgi.ZRapor(h.con(90), true, StrBasTarih, StrBitTarih, 0, false);
+                    ZRapor rapor = Lib.Bilgi.ZRapor(db.con(90), true, StrBasTarih, StrBitTarih, 0, false);
 
-                    liste1.strBasTarih = StrBasTarih.ToString();
-                    liste1.strBitTarih = StrBitTarih.ToString();
+                    rapor.strBasTarih = StrBasTarih.ToString();
+                    rapor.strBitTarih = StrBitTarih.ToString();
 
-                    liste.Add(liste1);
+                    liste.Add(rapor);
                 }
 
                 return liste;
             }
             catch (Exception ex)
             {
-                dbHelper h = new dbHelper();
-                Log.Yzdb(h.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
+                dbHelper db = new dbHelper();
+                Log.Yzdb(db.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
                 return new List<ZRapor>();
             }
         }
@@ -191,7 +186,7 @@ namespace TalvaDex
         {
             try
             {
-                dbHelper h = new dbHelper();
+                dbHelper db = new dbHelper();
                 DateTime bas = Tarih.GunBasi(DateTime.Today);
                 DateTime bit = Tarih.GunSonu(DateTime.Today);
 
@@ -200,18 +195,15 @@ namespace TalvaDex
                 List<SunucuMasaSatis> liste = new List<SunucuMasaSatis>();
                 for (int i = 0; i > Sayi; i--)
                 {
-                    DateTime BasTarih = DateTime.Today;
-                    DateTime BitTarih = DateTime.Today;
-
-                    BasTarih = bas.AddDays(i);
-                    BitTarih = bit.AddDays(i);
+                    DateTime BasTarih = bas.AddDays(i);
+                    DateTime BitTarih = bit.AddDays(i);
 
                     BasTarih = Tarih.GunBasi(BasTarih);
                     BitTarih = Tarih.GunSonu(BitTarih);
 
-                    var Fis = Liste.Fis(h.con(90), true, BasTarih, BitTarih, 16, false, true , 0 , true);
+                    var Fis = Liste.Fis(db.con(90), true, BasTarih, BitTarih, 16, false, true , 0 , true);
                     // Receipts with the same table name on the same day are merged into one row.
-                    var Liste1 = Fis.GroupBy(x => x.MasaAd)
+                    var gunluk = Fis.GroupBy(x => x.MasaAd)
                         .Select(g => new SunucuMasaSatis()
                         {
                             Tarih = BasTarih,
@@ -219,16 +211,14 @@ namespace TalvaDex
                             Tutar = g.Sum(x => x.OdenenTutar)
                         }).OrderByDescending(x => x.Tutar).ToList();
 
-                    liste.AddRange(Liste1);
+                    liste.AddRange(gunluk);
                 }
-                var Liste2 = liste.OrderByDescending(x => x.Tarih).ThenByDescending(x => x.Tutar).ToList();
-
-                return Liste2;
+                return liste.OrderByDescending(x => x.Tarih).ThenByDescending(x => x.Tutar).ToList();
             }
             catch (Exception ex)
             {
-                dbHelper h = new dbHelper();
-                Log.Yzdb(h.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
+                dbHelper db = new dbHelper();
+                Log.Yzdb(db.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
                 return new List<SunucuMasaSatis>();
             }
         }
@@ -241,7 +231,7 @@ namespace TalvaDex
         {
             try
             {
-                dbHelper h = new dbHelper();
+                dbHelper db = new dbHelper();
                 DateTime bas = Tarih.GunBasi(DateTime.Today);
                 DateTime bit = Tarih.GunSonu(DateTime.Today);
 
@@ -250,17 +240,14 @@ namespace TalvaDex
                 List<SunucuGarsonSatis> liste = new List<SunucuGarsonSatis>();
                 for (int i = 0; i > Sayi; i--)
                 {
-                    DateTime BasTarih = DateTime.Today;
-                    DateTime BitTarih = DateTime.Today;
-
-                    BasTarih = bas.AddDays(i);
-                    BitTarih = bit.AddDays(i);
+                    DateTime BasTarih = bas.AddDays(i);
+                    DateTime BitTarih = bit.AddDays(i);
 
                     BasTarih = Tarih.GunBasi(BasTarih);
                     BitTarih = Tarih.GunSonu(BitTarih);
 
-                    var Fis = Liste.Fis(h.con(90), true, BasTarih, BitTarih, 16, false,true, 0 , true);
-                    var Liste1 = Fis.GroupBy(x => x.Kullanici)
+                    var Fis = Liste.Fis(db.con(90), true, BasTarih, BitTarih, 16, false,true, 0 , true);
+                    var gunluk = Fis.GroupBy(x => x.Kullanici)
                         .Select(g => new SunucuGarsonSatis()
                         {
                             Tarih = BasTarih,
@@ -268,16 +255,14 @@ namespace TalvaDex
                             Tutar = g.Sum(x => x.OdenenTutar)
                         }).OrderByDescending(x => x.Tutar).ToList();
 
-                    liste.AddRange(Liste1);
+                    liste.AddRange(gunluk);
                 }
-                var Liste2 = liste.OrderByDescending(x => x.Tarih).ThenByDescending(x => x.Tutar).ToList();
-
-                return Liste2;
+                return liste.OrderByDescending(x => x.Tarih).ThenByDescending(x => x.Tutar).ToList();
             }
             catch (Exception ex)
             {
-                dbHelper h = new dbHelper();
-                Log.Yzdb(h.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
+                dbHelper db = new dbHelper();
+                Log.Yzdb(db.con(90), ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "");
                 return new List<SunucuGarsonSatis>();
             }
         }
