@@ -13,7 +13,7 @@ namespace Lib
 {
     public class Ekle
     {
-        #region Ä°ÅŸlemler
+        #region İşlemler
 
         public static int Yetki(SqlConnection con, frYetki t)
         {
@@ -27,7 +27,7 @@ namespace Lib
                                       ,[Durum] = {Format.Bit(t.Durum)}
                                      WHERE Id = {t.Id}";
 
-                    var a = con.Execute(sqlguncelle);
+                    con.Execute(sqlguncelle);
 
                     return t.Id;
                 }
@@ -96,7 +96,7 @@ namespace Lib
                                       ,[Miktar] = {Format.Dec(t.Miktar)}
                                      WHERE Id = {t.Id}";
 
-                    var a = con.Execute(sqlguncelle);
+                    con.Execute(sqlguncelle);
 
                     return t.Id;
                 }
@@ -138,7 +138,7 @@ namespace Lib
                                       ,[Fiyat] = {Format.Dec(t.Fiyat)}
                                      WHERE Id = {t.Id}";
 
-                    var a = con.Execute(sqlguncelle);
+                    con.Execute(sqlguncelle);
 
                     return t.Id;
                 }
@@ -267,7 +267,7 @@ namespace Lib
                                       ,[SiraNo] = {SiraNo}
                                      WHERE Id = {Id}";
 
-                    var a = con.Execute(sqlguncelle);
+                    con.Execute(sqlguncelle);
 
                     return Id;
                 }
@@ -299,10 +299,10 @@ namespace Lib
         {
             try
             {
-                string pCAdi = Genel.GetPcAdi();
-                string lIp = Genel.GetLocalIp();
-                string kullaniciAd = Global.AktifKullanici.Ad.ToString();
-                string bilgi = "_Computer Adı : " + pCAdi + "_Local Ip : " + lIp + "_Kullanici : " + kullaniciAd + "_KullaniciId : " + Global.AktifKullaniciId;
+                string pcAdi = Genel.GetPcAdi();
+                string localIp = Genel.GetLocalIp();
+                string kullaniciAd = Global.AktifKullanici.Ad;
+                string bilgi = "_Computer Adı : " + pcAdi + "_Local Ip : " + localIp + "_Kullanici : " + kullaniciAd + "_KullaniciId : " + Global.AktifKullaniciId;
 
                 string sqlekle = $@"INSERT INTO [dbo].[frFisDetayHareket]
                                            ([FisDetayId]
@@ -372,7 +372,7 @@ namespace Lib
                                       ,[SiraNo] = {SiraNo}
                                      WHERE Id = {Id}";
 
-                    var a = con.Execute(sqlguncelle);
+                    con.Execute(sqlguncelle);
 
                     return Id;
                 }
@@ -413,7 +413,7 @@ namespace Lib
                                       ,[GeciciAd] = {Format.Str(GeciciAd)}
                                      WHERE Id = {Id}";
 
-                    var a = con.Execute(sqlguncelle);
+                    con.Execute(sqlguncelle);
 
                     return Id;
                 }
@@ -456,7 +456,7 @@ namespace Lib
                                     ,[Aktif] = {Format.Bit(Aktif)}
                                      WHERE Id = {Id}";
 
-                    var a = con.Execute(sqlguncelle);
+                    con.Execute(sqlguncelle);
 
                     return Id;
                 }
@@ -494,7 +494,7 @@ namespace Lib
                                     ,[Aktif] = {Format.Bit(Aktif)}
                                      WHERE Id = {Id}";
 
-                    var a = con.Execute(sqlguncelle);
+                    con.Execute(sqlguncelle);
 
                     return Id;
                 }
@@ -569,7 +569,7 @@ namespace Lib
                                       ,[Parola] = {Format.Str(Parola)}
                                      WHERE Id = {Id}";
 
-                    var a = con.Execute(sqlguncelle);
+                    con.Execute(sqlguncelle);
 
                     return Id;
                 }
@@ -636,7 +636,7 @@ namespace Lib
                                       ,[Aciklama] = {Format.Str(t.Aciklama)}
                                        WHERE Id = {t.Id}";
 
-                    var a = con.Execute(sqlguncelle);
+                    con.Execute(sqlguncelle);
                     urunId = t.Id;
                 }
                 else
@@ -803,7 +803,7 @@ namespace Lib
                                       ,[Ilce] = {Format.Str(Ilce)}
                                      WHERE Id = {Id}";
 
-                        var a = con.Execute(sqlguncelle);
+                        con.Execute(sqlguncelle);
 
                         return Id;
                     }
@@ -816,7 +816,7 @@ namespace Lib
                                       ,[Adres] = {Format.Str(Adres)}
                                      WHERE Id = {Id}";
 
-                        var a = con.Execute(sqlguncelle);
+                        con.Execute(sqlguncelle);
 
                         return Id;
                     }
@@ -1189,7 +1189,7 @@ namespace Lib
                                 Aktif = true
                             };
 
-                            var a = FisDetayRecete(con, fdr);
+                            FisDetayRecete(con, fdr);
                         }
                     }
                 }
@@ -1207,16 +1207,16 @@ namespace Lib
         {
             try
             {
-                var u = Bilgi.UrunStokfnc(con, UrunId, Fis.KaynakId);
+                var kaynakUrun = Bilgi.UrunStokfnc(con, UrunId, Fis.KaynakId);
                 string sqlguncelle = $@"IF EXISTS (SELECT 1 FROM frStok WHERE DepoId = {Fis.KaynakId} AND UrunId = {UrunId})
                                 BEGIN
                                     UPDATE frStok
-                                    SET Stok =  {Format.Dec(u.Stok)}
+                                    SET Stok =  {Format.Dec(kaynakUrun.Stok)}
                                     WHERE UrunId = {UrunId} AND DepoId = {Fis.KaynakId};
                                 END
                                 ELSE
                                 BEGIN
-                                    INSERT INTO frStok (UrunId, DepoId, Stok) VALUES ({u.Id}, {Fis.KaynakId}, {Format.Dec(u.Stok)});
+                                    INSERT INTO frStok (UrunId, DepoId, Stok) VALUES ({kaynakUrun.Id}, {Fis.KaynakId}, {Format.Dec(kaynakUrun.Stok)});
                                 END
                                 ";
 
@@ -1225,16 +1225,16 @@ namespace Lib
 
                 if (Fis.Tip == 11)
                 {
-                    var u2 = Bilgi.UrunStokfnc(con, UrunId, Fis.HedefId);
+                    var hedefUrun = Bilgi.UrunStokfnc(con, UrunId, Fis.HedefId);
                     string sqlguncelle2 = $@"IF EXISTS (SELECT 1 FROM frStok WHERE DepoId = {Fis.HedefId} AND UrunId = {UrunId})
                                 BEGIN
                                     UPDATE frStok
-                                    SET Stok =  {Format.Dec(u2.Stok)}
+                                    SET Stok =  {Format.Dec(hedefUrun.Stok)}
                                     WHERE UrunId = {UrunId} AND DepoId = {Fis.HedefId};
                                 END
                                 ELSE
                                 BEGIN
-                                    INSERT INTO frStok (UrunId, DepoId, Stok) VALUES ({u.Id}, {Fis.HedefId}, {Format.Dec(u2.Stok)});
+                                    INSERT INTO frStok (UrunId, DepoId, Stok) VALUES ({kaynakUrun.Id}, {Fis.HedefId}, {Format.Dec(hedefUrun.Stok)});
                                 END
                                 ";
                     Genel.Sorgu(con, sqlguncelle2);
@@ -1300,7 +1300,7 @@ namespace Lib
                                       ,[Aktif] = {Format.Bit(Aktif)}
                                      WHERE Id = {Id}";
 
-                    var a = con.Execute(sqlguncelle);
+                    con.Execute(sqlguncelle);
 
                     return Id;
                 }
