@@ -1,4 +1,4 @@
--- The database the library's jobs use, in PostgreSQL (the SQL Server stand-in runs on it).
+-- The database the library uses, in PostgreSQL (the SQL Server stand-in runs on it).
 -- Names are unquoted, so PostgreSQL keeps them in lower case and matches them in any case.
 -- Flags are integers (the SQL compares Aktif=1); an absent date is NULL.
 -- Text is citext, so it compares without regard to case, as under SQL Server's usual Turkish
